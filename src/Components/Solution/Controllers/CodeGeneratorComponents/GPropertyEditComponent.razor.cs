@@ -1,0 +1,66 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Silver.Blazor.Editor.Components.Dialoges;
+using Silver.Blazor.Editor.Interfaces;
+using Silver.Blazor.Editor.Models;
+using Silver.Blazor.Editor.Pages;
+using Silver.Blazor.Editor.Services;
+using Silver.Models.BusinessEntities;
+using Silver.Models.EditModel.Attributes;
+using Silver.Models.EditModel.Entities;
+using Silver.Models.EditModel.Lookup;
+using Silver.Services.AppServices;
+using Silver.Services.EditorServices;
+using Silver.Services.ReadOnlyServices;
+using Syncfusion.Blazor.Buttons;
+using Syncfusion.Blazor.Data;
+using Syncfusion.Blazor.DropDowns;
+using Syncfusion.Blazor.Grids;
+using Syncfusion.Blazor.Inputs;
+using Syncfusion.Blazor.Navigations;
+using Syncfusion.Blazor.Popups;
+
+namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComponents
+{
+    public partial class GPropertyEditComponent : SilverSolutionComponentBase
+    {
+        /// <summary>
+        /// Null when no ancestor cascades a value named "GController"; LookupSelected dereferences
+        /// it, so this panel relies on being placed under such a provider.
+        /// </summary>
+        [CascadingParameter(Name = "GController")] public GController? GController { get; set; }
+        [Parameter] public GProperty? GProperty { get; set; }
+        [Parameter] public EventCallback UpdateState { get; set; }
+        [Inject] private IGeneratorModelFactory gModelFactory { get; set; } = null!;
+        [Inject] private ILookupEditService lookupES { get; set; } = null!;
+        List<LookUpEditModel>? lookupList;
+
+        /// <summary>
+        /// Lookups are read once per component instance, so lookups added later do not appear in
+        /// the combo box until the component is recreated.
+        /// </summary>
+        protected override void OnInitialized()
+        {
+            lookupList = lookupES.GetLookups(Solution!).ToList();
+        }
+
+        /// <summary>
+        /// The switch's own binding has already written the flag to GProperty; this only tells the
+        /// parent to re-render.
+        /// </summary>
+        async Task GPropertyChanged(ChangeEventArgs<bool> args)
+        {
+            await UpdateState.InvokeAsync();
+        }
+
+        /// <summary>
+        /// Runs on selection only; clearing the combo box or typing a value changes LookupName
+        /// through the binding without calling UpdateLookup.
+        /// </summary>
+        async Task LookupSelected(SelectEventArgs<LookUpEditModel> args)
+        {
+            gModelFactory.UpdateLookup(Solution!, GController!, GProperty!, args.ItemData.Name);
+            await UpdateState.InvokeAsync();
+        }
+    }
+}
