@@ -144,7 +144,10 @@ public class GGenerator : IGGenerator
         finalBody += GenerateModelProperties(gController, properties);
         finalBody += GenerateModelCtor(gController.Model.ClassName);
         finalBody += GenerateModelGetEntity();
-        finalBody += GenerateModelDataRowCtor(gController.Model.ClassName, properties);
+        if (gController.Model.IncludeDataRowConstuctor)
+        {
+            finalBody += GenerateModelDataRowCtor(gController.Model.ClassName, properties);
+        }
         finalBody += GenerateModelBusinessEntityCtor(gController.Model.ClassName, properties);
         // Model members get one tab inside the class here. GenerateModel returns the class at
         // column zero, and the caller adds the namespace tab.
@@ -293,7 +296,7 @@ public class GGenerator : IGGenerator
     /// TreatAsBoolean overrides DataType entirely. For example, a "guid" column flagged this way
     /// becomes bool, not string.
     /// </summary>
-    private static string PropCheck(Property prop)
+    private static string PropCheck(Silver.Models.EditModel.Property prop)
     {
         if (prop.TreatAsBoolean)
             return "bool";

@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Silver.Application;
-using Silver.Blazor.Core.Services;
 using Silver.Blazor.Editor.Models;
-using Silver.Blazor.Editor.Shared.Services;
 using Silver.Models.EditModel;
 using Silver.Models.EditModel.BusinessEntity;
 using Silver.Models.EditModel.Controller;
@@ -199,7 +197,7 @@ namespace Silver.Blazor.Editor.Services
 
             return properties;
         }
-        private static string PropCheck(Property prop)
+        private static string PropCheck(Silver.Models.EditModel.Property prop)
         {
             // TreatAsBoolean wins over DataType, so a stored column can be emitted as bool.
             if (prop.TreatAsBoolean)

@@ -1,0 +1,34 @@
+using Silver.Application;
+using Silver.Blazor.Editor.Services;
+using Silver.Services;
+using Silver.Services.EditorServices;
+
+namespace Silver.Blazor.Editor
+{
+    public static class SilverEditorServices
+    {
+        /// <summary>
+        /// Registers the editor's services; the program and the tests call this.
+        /// </summary>
+        public static IServiceCollection AddSilverEditor(this IServiceCollection services, IConfiguration configuration, string contentRoot)
+        {
+            SilverApplication.Instance.Configuration.ApplicationPath =
+                Path.GetFullPath(configuration["Silver:ApplicationPath"] ?? "App_Data", contentRoot);
+            services.AddSingleton<IEditorService, EditorService>();
+            services.AddSingleton<IBaseEntityEditService, BaseEntityEditService>();
+            services.AddSingleton<IBusinessEntityEditService, BusinessEntityEditService>();
+            services.AddSingleton<IBusinessEntityListEditService, BusinessEntityListEditService>();
+            services.AddSingleton<ISilverBusinessEntityEditService, SilverBusinessEntityEditService>();
+            services.AddSingleton<ISilverControllerEditService, SilverControllerEditService>();
+            services.AddSingleton<ILookupEditService, LookupEditService>();
+            services.AddSingleton<IActionEditService, ActionEditService>();
+            services.AddScoped<IEntityDependencyService, EntityDependencyService>();
+            services.AddScoped<ISolutionService, SolutionService>();
+            services.AddScoped<IUserService, UserService>();
+            // One generator and one model list per circuit.
+            services.AddScoped<IGGenerator, GGenerator>();
+            services.AddScoped<IGeneratorModelFactory, GeneratorModelFactory>();
+            return services;
+        }
+    }
+}
