@@ -1,3 +1,4 @@
+using Pluralize.NET;
 using Silver.Application;
 using Silver.Blazor.Editor.Services;
 using Silver.Services;
@@ -25,6 +26,10 @@ namespace Silver.Blazor.Editor
             services.AddScoped<IEntityDependencyService, EntityDependencyService>();
             services.AddScoped<ISolutionService, SolutionService>();
             services.AddScoped<IUserService, UserService>();
+            services.AddSingleton<IControllerService, ControllerService>();
+            services.AddSingleton<IDomainService, DomainService>();
+            services.AddSingleton<IPluralize, Pluralizer>();
+            services.AddScoped<IOledbService, OledbService>();
             // One generator and one model list per circuit.
             services.AddScoped<IGGenerator, GGenerator>();
             services.AddScoped<IGeneratorModelFactory, GeneratorModelFactory>();

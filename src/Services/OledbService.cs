@@ -8,7 +8,6 @@ using Pluralize.NET;
 using Silver.Application;
 using Silver.Models.ViewModels;
 using System.Data.OleDb;
-using Silver.Configuration;
 
 namespace Silver.Blazor.Editor.Services
 {
@@ -94,10 +93,9 @@ namespace Silver.Blazor.Editor.Services
         public bool CreateTableFromBaseEntity(SilverSolution solution, BaseEntityEditModel bEditModel)
         {
             var sqlDomain = solution.Configuration.Domains.OleDB.FirstOrDefault(x => x.Identifier == bEditModel.Domain.OleDB.OleDBIdentifier);
-            // Parsed as a SQL Server connection string only to read the initial catalog. A missing
-            // domain throws here.
-            var sqlConBuilder = new SqlConnectionStringBuilder(sqlDomain.ConnectionString);
-            var cmdText = SqlBuilder.CreateTableQuery(bEditModel, sqlConBuilder.InitialCatalog);
+            // Parsed only to read the database name. A missing domain throws here.
+            var sqlConBuilder = SqlBuilder.TryParsConnectionString(sqlDomain.ConnectionString);
+            var cmdText = SqlBuilder.CreateTableQuery(bEditModel, sqlConBuilder.DatabaseName);
             return RunSql(cmdText, sqlDomain.ConnectionString);
         }
         public bool TryAddModifier(SilverSolution solution, BaseEntityEditModel baseEntityModel)
@@ -446,10 +444,11 @@ namespace Silver.Blazor.Editor.Services
 
                     if (result)
                     {
+                        baseEntityModel.DbColumnInfos = SqlBuilder.GetOledbDatabaseTableColumns(baseEntityModel.BusinessObjectName, sqlDomain.ConnectionString);
                         //// Add Id property in BaseEntityModel
-                        AddBaseEntityProperty(baseEntityModel, baseEntityModel.Name + "Id", Id: true);
+                        AddBaseEntityProperty(baseEntityModel, singlurName + "Id", Id: true);
                         // Update BusinessEntity
-                        UpdateBusinessEntity(solution, baseEntityModel: baseEntityModel, baseEntityModel.Name + "Id",Id:true);
+                        UpdateBusinessEntity(solution, baseEntityModel: baseEntityModel, singlurName + "Id",Id:true);
                     }
                 }                
                 return true;
@@ -523,6 +522,7 @@ namespace Silver.Blazor.Editor.Services
 
                 if (result)
                 {
+                    newProperty.DbColumnInfo.IsNewColumn = false;
                     logList.Add($"New Column {newProperty.BaseEntityPropertyName} added to {sqlCB.DatabaseName} successfully!");
                 }
                 else

@@ -11,6 +11,10 @@ namespace Silver.Services.EditorServices
         /// base entities, lookups, list and sub controllers.
         /// </summary>
         SilverDependencyEditModel GetDependencies(SilverSolution solution, BusinessControllerEditModel controller, bool isSystemLevel);
+        /// <summary>
+        /// The CREATE TABLE script of the base entities found by the last GetDependencies.
+        /// </summary>
+        string GetSqlScript();
     }
 
     public class EntityDependencyService : IEntityDependencyService
@@ -18,11 +22,13 @@ namespace Silver.Services.EditorServices
         /// <summary>
         /// Base entities found by the last GetDependencies.
         /// </summary>
-        protected readonly List<BaseEntityEditModel> baseEntities = new List<BaseEntityEditModel>();
+        private readonly List<BaseEntityEditModel> baseEntities = new List<BaseEntityEditModel>();
+        private SilverSolution solution;
 
         public SilverDependencyEditModel GetDependencies(SilverSolution solution, BusinessControllerEditModel controller, bool isSystemLevel)
         {
             baseEntities.Clear();
+            this.solution = solution;
             return ControllerNode(solution, controller, isSystemLevel, new HashSet<string>());
         }
 
@@ -62,6 +68,15 @@ namespace Silver.Services.EditorServices
                     node.Dependencies.Add(ControllerNode(solution, child, isSystemLevel, visited));
             }
             return node;
+        }
+
+        public string GetSqlScript()
+        {
+            return string.Join("\n\n", baseEntities.Select(x =>
+            {
+                var domain = solution.Configuration.Domains.OleDB.First(d => d.Identifier == x.Domain.OleDB.OleDBIdentifier);
+                return SqlBuilder.CreateTableQuery(x, SqlBuilder.TryParsConnectionString(domain.ConnectionString).DatabaseName) + ";";
+            }));
         }
 
         private static SilverDependencyEditModel Node(string name, string type, bool isSystemLevel) =>
