@@ -1,6 +1,8 @@
 using Pluralize.NET;
 using Silver.Application;
+using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Services;
+using Silver.Blazor.ExtendedServices;
 using Silver.Services;
 using Silver.Services.EditorServices;
 
@@ -33,6 +35,9 @@ namespace Silver.Blazor.Editor
             // One generator and one model list per circuit.
             services.AddScoped<IGGenerator, GGenerator>();
             services.AddScoped<IGeneratorModelFactory, GeneratorModelFactory>();
+            services.AddScoped<IEditorAppState, EditorAppState>();
+            services.AddScoped<IAppUriUpdate, AppUriUpdate>();
+            services.AddScoped<ISilverJsHandler, SilverJsHandler>();
             return services;
         }
     }

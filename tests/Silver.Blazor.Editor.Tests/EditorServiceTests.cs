@@ -52,7 +52,7 @@ public class EditorServiceTests : IDisposable
     {
         var controller = Controller("Orders");
 
-        Assert.Same(app.Get<ISilverBusinessEntityEditService>().GetList(app.Solution).Single(x => x.Name == "OrdersSbe"), controller.SilverBusinessEntity);
+        Assert.Same(app.Get<ISilverBusinessEntityEditService>().GetList(app.Solution).Single(x => x.Name == "Orders"), controller.SilverBusinessEntity);
         Assert.Same(app.Get<IBusinessEntityEditService>().Get(app.Solution, "Orders"), controller.SilverBusinessEntity.BusinessEntity);
         Assert.Equal("OrdersList", controller.SilverBusinessEntity.BusinessEntityList.Name);
         var baseEntities = controller.SilverBusinessEntity.BusinessEntity.BaseEntities.ToList();

@@ -198,7 +198,7 @@ public class OledbServiceTests : IDisposable
         var tree = dependencies.GetDependencies(app.Solution, controller, false);
         var script = dependencies.GetSqlScript();
 
-        Assert.Equal("OrdersSbe", tree.Dependencies[0].Name);
+        Assert.Equal("Orders", tree.Dependencies[0].Name);
         Assert.Contains($"CREATE TABLE [{database}].[dbo].[Orders] ([OrderId] UNIQUEIDENTIFIER NOT NULL PRIMARY KEY DEFAULT NEWID(), [CustomerId] UNIQUEIDENTIFIER NOT NULL,", script);
         foreach (var statement in script.Split(";\n\n"))
             Run(statement.TrimEnd(';'));

@@ -1,5 +1,6 @@
 using Blazored.Toast.Services;
 using Microsoft.AspNetCore.Components;
+using Silver.Blazor.Editor.Components.Solution;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Services;
 using Silver.Models;

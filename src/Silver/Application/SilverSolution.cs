@@ -49,6 +49,8 @@ namespace Silver.Application
         /// </summary>
         public string AuthenticationController { get; set; }
         public ObservableCollection<GridLayoutModel> BusinessEntityGridLayouts { get; set; }
+        public List<CardTemplateModel> CardTemplates { get; set; } = new List<CardTemplateModel>();
+        public List<DashboardModel> Dashboards { get; set; } = new List<DashboardModel>();
     }
 
     public class SolutionDomains

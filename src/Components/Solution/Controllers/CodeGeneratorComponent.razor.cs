@@ -9,7 +9,6 @@ using Silver.Models.EditModel;
 using Silver.Models.EditModel.Controller;
 using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Spinner;
-using Silver.Models.Interfaces;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Components.Solution.Controllers.Hub.Base;
 using Silver.Blazor.ExtendedServices;

@@ -1,5 +1,3 @@
-using Silver.Blazor.Editor.Layout;
-using Silver.Blazor.Editor.Shared.Components.Base;
 using Silver.Models.EditModel.Controller;
 using Silver.Services.EditorServices;
 using Blazored.Toast.Services;

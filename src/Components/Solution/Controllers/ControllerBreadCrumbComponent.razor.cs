@@ -1,23 +1,14 @@
-using global::Silver.Blazor.Editor.Actions.BaseEntities;
-using global::Silver.Blazor.Editor.Components.Solution.BaseEntities;
 using global::Silver.Blazor.Editor.Components.Solution.BusinessEntityComp;
-using global::Silver.Blazor.Editor.Components.Solution.BusinessEntityLists;
 using global::Silver.Blazor.Editor.Data;
-using global::Silver.Models.AppModels;
 using global::Silver.Models.EditModel;
 using global::Silver.Models.EditModel.BusinessEntity;
 using global::Silver.Models.EditModel.Controller;
-using global::Silver.Models.General;
 using global::Silver.Services.EditorServices;
-using global::Silver.Services.EditorServices.BaseEntityXService;
-using global::Silver.Services.EditorServices.Indicators;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Data.SqlClient;
-using Silver.Application.Services.Generation;
 using Silver.Core;
-using Silver.Services.EditorServices.SbcServices.BasicMethod;
 using Syncfusion.Blazor.Spinner;
 using System.Linq.Expressions;
 
@@ -226,6 +217,14 @@ public class ControllerBreadCrumbComponent : SilverSolutionComponentBase, IDispo
         builder.AddComponentParameter(103, "BreadCrumbStyle", true);
         builder.AddComponentParameter(104, "OpenFromRight", true);
         builder.AddComponentParameter(105, "Link", false);
+        builder.CloseComponent();
+        builder.CloseElement();
+        builder.OpenElement(111, "td");
+        builder.OpenComponent<SubControllerComponents.SBCSubControllerComponent>(112);
+        builder.AddComponentParameter(113, "SBC", SBC);
+        builder.AddComponentParameter(114, "BreadCrumbStyle", true);
+        builder.AddComponentParameter(115, "OpenFromRight", true);
+        builder.AddComponentParameter(116, "Link", false);
         builder.CloseComponent();
         builder.CloseElement();
         builder.AddMarkupContent(106, "\n                               <td></td>\n                                ");

@@ -6,7 +6,6 @@ using Silver.Models;
 using Silver.Models.EditModel;
 using Silver.Models.EditModel.BusinessEntity;
 using Silver.Models.EditModel.Controller;
-using Silver.Models.EditModel.Solution;
 using Silver.Services;
 using Silver.Services.EditorServices;
 using Syncfusion.Blazor.Navigations;
@@ -51,7 +50,7 @@ public partial class ControllersComponent : SilverSolutionComponentBase, IDispos
         // The path holds a single segment, the tab ID. The entity name is taken from SBC, so SBC
         // must be non-null here. That holds because tabs render only in the non-null branch of
         // BuildRenderTree.
-        uriUpdate.InvokeControllerUriUpdate(new UriInfo(entityType: UriInfo.UriEntityType.Controller, entityName: SBC.Name, uriPath: [uri ?? ""]));
+        uriUpdate.InvokeControllerUriUpdate(new UriInfo(false, true, UriInfo.UriEntityType.Controller, SBC.Name, [uri ?? ""]));
     }
 
     /// <summary>

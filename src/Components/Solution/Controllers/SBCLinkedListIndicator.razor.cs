@@ -107,7 +107,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
         {
             // Builds a path of the form controller / LinkedLists / name; an empty name stops at
             // the LinkedLists level.
-            var uriInfo = new UriInfo(false, true, UriInfo.UriEntityType.controller, SBC.Name, new List<string> { "LinkedLists" });
+            var uriInfo = new UriInfo(false, true, UriInfo.UriEntityType.Controller, SBC.Name, new List<string> { "LinkedLists" });
             if (!string.IsNullOrEmpty(listName))
             {
                 uriInfo.Layers.Add(listName);

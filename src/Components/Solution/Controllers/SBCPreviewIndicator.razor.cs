@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Silver.Models.EditModel.Controller;
-using Silver.Models.EditModel.DatabaseEnums;
 
 namespace Silver.Blazor.Editor.Components.Solution.Controllers
 {

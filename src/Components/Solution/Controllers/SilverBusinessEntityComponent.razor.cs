@@ -25,7 +25,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
         public Silver.Models.EditModel.Controller.BusinessControllerEditModel SBC { get; set; }
         public SilverBusinessEntityEditModel SilverBe { get; set; }
         Silver.Models.EditModel.Controller.SilverBusinessEntity silverBe { get; set; }
-        [Inject] private IActionService actionService { get; set; }
         [Inject] private ISolutionService solutionService { get; set; }
         [Inject] private ISilverBusinessEntityEditService silverBeService { get; set; }
         [Inject] private IBusinessEntityListEditService belService { get; set; }

@@ -14,5 +14,6 @@ namespace Silver.Models.Actions
     /// </summary>
     public class MethodCallerAction
     {
+        public string MethodName { get; set; }
     }
 }

@@ -53,7 +53,8 @@ namespace Silver.Services.EditorServices
                 var baseEntity = Copy(solution.BaseEntities.First(x => x.Name == entity.Name));
                 baseEntity.Properties.Property = new(baseEntity.Properties.Property
                     .Where(x => listProperties.Any(p => p.BaseEntityPropertyName == x.BaseEntityPropertyName)));
-                entity.Name = baseEntity.Name = newControllerName + entity.Name;
+                // The base entity named like the business entity takes the new name with it.
+                entity.Name = baseEntity.Name = entity.Name == sbe.BusinessEntity.Name ? newControllerName : newControllerName + entity.Name;
                 solution.BaseEntities.Add(baseEntity);
             }
             solution.BusinessEntities.Add(businessEntity);

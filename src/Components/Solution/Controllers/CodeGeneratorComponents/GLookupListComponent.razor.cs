@@ -4,12 +4,10 @@ using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.ExtendedServices;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Models;
-using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor.Inputs;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Silver.Blazor.Editor.Pages.Editor;
 
 namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComponents
 {

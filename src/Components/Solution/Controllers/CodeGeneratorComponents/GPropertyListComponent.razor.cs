@@ -3,13 +3,10 @@ using Silver.Models.ViewModels;
 using System.Threading.Tasks;
 using Syncfusion.Blazor.Buttons;
 using Silver.Blazor.ExtendedServices;
-using Silver.Models.Entities;
 using Silver.Blazor.Editor.Models;
-using Silver.Blazor.Editor.Models.CodeGenerator;
 using System;
 using System.Linq;
 using System;
-using Silver.Blazor.Editor.Utilities;
 
 namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComponents
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Silver.Services.EditorServices;
 using Silver.Services;
 using Silver.Models.EditModel.BusinessEntity;
-using Silver.Services.Utils;
 using Silver.Models.EditModel.Controller;
 using Silver.Models.EditModel;
 

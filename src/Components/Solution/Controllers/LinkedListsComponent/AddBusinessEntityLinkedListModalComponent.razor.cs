@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Silver.Blazor.Editor.Components.Forms;
 using Silver.Blazor.Editor.Components.General;
 using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp;
 using Silver.Blazor.Editor.Data;

@@ -7,8 +7,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Silver.Blazor.Editor.Data;
-using Silver.Blazor.Editor.Dashboards;
-using Silver.Blazor.Editor.Entities.Kendo.Pages;
 using Silver.Blazor.Editor.Components.General;
 using Silver.Models.EditModel;
 using Silver.Models.EditModel.BusinessEntity;

@@ -1,13 +1,8 @@
 using Microsoft.AspNetCore.Components;
-using Silver.Blazor.Editor.Shared;
-using Syncfusion.Blazor.Grids;
-using Silver.Blazor.Editor.Solution.Server.Controllers.BusinessControllers.UIComponents;
 using System.Collections.Generic;
 using Silver.Blazor.Editor.Data;
-using Silver.Blazor.Core;
 using Silver.Services.EditorServices;
 using Silver.Blazor.ExtendedServices;
-using Silver.Blazor.Core.Attributes;
 using Silver.Models.EditModel;
 using Silver.Models.EditModel.Controller;
 

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +7,6 @@ using System.Threading.Tasks;
 using Silver.Models.EditModel.Controller;
 using Silver.Blazor.Editor.Data;
 using Silver.Blazor.Editor.Components.Solution;
-using Silver.Blazor.Core;
 using Silver.Services.EditorServices;
 using Silver.Blazor.ExtendedServices;
 using System.Collections.ObjectModel;

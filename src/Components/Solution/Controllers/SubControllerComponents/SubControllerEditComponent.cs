@@ -26,7 +26,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
     {
         [Parameter] public SubController SubController { get; set; }
         [Parameter] public BusinessControllerEditModel SBC { get; set; }
-        [Inject] private IActionService actionService { set; get; }
         [Inject] private IBusinessEntityEditService beEs { set; get; }
         [Inject] private ISilverControllerEditService controllerES { set; get; }
         /// <summary>

@@ -9,6 +9,7 @@ namespace Silver.Models.EditModel.BusinessEntity
     public class BusinessEntityEditModel : BaseEditModel
     {
         private string name;
+        private bool isSecured;
         private ObservableCollection<BaseEntity> baseEntity;
 
         public BusinessEntityEditModel()
@@ -17,6 +18,10 @@ namespace Silver.Models.EditModel.BusinessEntity
         }
 
         public string Name { get => name; set => SetValue(ref name, value); }
+        /// <summary>
+        /// Only signed-in users with a role may read a secured entity's records.
+        /// </summary>
+        public bool IsSecured { get => isSecured; set => SetValue(ref isSecured, value); }
         public ObservableCollection<BaseEntity> BaseEntity { get => baseEntity; set => SetObservableCollection(ref baseEntity, value, TrackedItemsChanged); }
 
         /// <summary>
