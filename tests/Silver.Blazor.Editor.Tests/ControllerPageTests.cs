@@ -1,37 +1,13 @@
-using Blazored.Toast;
 using Bunit;
-using Microsoft.Extensions.DependencyInjection;
-using Silver.Blazor.Editor.Components.Pages;
-using Syncfusion.Blazor;
 using Xunit;
 
 namespace Silver.Blazor.Editor.Tests;
 
 /// <summary>
-/// The editor's pages rendered with the program's services.
+/// The controller page with every tab of the demo controllers.
 /// </summary>
-public class ControllerPageTests : BunitContext
+public class ControllerPageTests : EditorContext
 {
-    private readonly TestApp app = new TestApp();
-
-    public ControllerPageTests()
-    {
-        foreach (var service in app.ServiceCollection)
-            Services.Add(service);
-        Services.AddBlazoredToast();
-        Services.AddSyncfusionBlazor();
-        JSInterop.Mode = JSRuntimeMode.Loose;
-    }
-
-    protected override void Dispose(bool disposing)
-    {
-        base.Dispose(disposing);
-        app.Dispose();
-    }
-
-    private IRenderedComponent<BusinessControllers> Open(string controller, string path) =>
-        Render<BusinessControllers>(p => p.Add(x => x.SolutionId, "demo").Add(x => x.ControllerName, controller).Add(x => x.Path, path));
-
     [Theory]
     [InlineData("Customers", "Attributes", "Description")]
     [InlineData("Customers", "SilverBusinessEntity", "Display Text")]
