@@ -27,8 +27,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.KanbanComponents
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // OnParametersSet always assigns a KanbanModel before the first render, so this branch
-            // is reached only if Kanban is set to null again afterwards.
             if (SBC.Kanban == null)
             {
                 // Also fills UnSourcableProperties as a side effect. The settings panel reads that
@@ -131,15 +129,12 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.KanbanComponents
             // The entity is looked up again on every parameter change, so it always matches the
             // current SBC.
             BusinessEntity = businessEntityES.Get(Solution, SBC.SilverBusinessEntity.BusinessEntityName);
-            // Guarantees Kanban is non-null for OnParametersSetAsync and for the render code,
-            // which dereference it without checks.
-            SBC.Kanban ??= new();
         }
         protected override async Task OnParametersSetAsync()
         {
             // When an existing board is reopened, the status items are reloaded from its saved
             // source. Without this the column pickers would come up empty.
-            if (SBC.Kanban.ColumnsSource != null)
+            if (SBC.Kanban?.ColumnsSource != null)
             {
                 await OnPropertySelect(SBC.Kanban.ColumnsSource);
             }
