@@ -25,12 +25,9 @@ public partial class KanbanSettings : SilverSolutionComponentBase
     }
     protected override void OnParametersSet()
     {
-        // A fresh list is made when none is passed, so the Add calls below have a list to write
-        // to.
-        if (UnSourceAbleProperties == null)
-        {
-            UnSourceAbleProperties = new List<string>();
-        }
+        // A copy of the passed list (or a fresh one) takes the names below, so a passed list does
+        // not collect them again on each parameter set.
+        UnSourceAbleProperties = UnSourceAbleProperties?.ToList() ?? new List<string>();
         if (BusinessEntity != null)
         {
             // Properties from every base entity are flattened into one list before filtering.
@@ -38,11 +35,11 @@ public partial class KanbanSettings : SilverSolutionComponentBase
             foreach (var prop in allProperties)
             {
                 // Only lookup-labelled properties may be a column source; unlabelled ones are
-                // excluded as well. Each parameter set adds names again, so duplicates can build
-                // up in a passed list.
+                // excluded as well. Named as the drop-down's item values: bare for the Main base
+                // entity, else "BaseEntity.Property".
                 if (prop.Label == null || prop.Label.ControlType != "LookUpLabel")
                 {
-                    UnSourceAbleProperties.Add(prop.BaseEntityPropertyName);
+                    UnSourceAbleProperties.Add(BusinessEntity.BaseEntity.Any(x => x.Name == prop.BaseEntity.Name && x.Behaviour == "Main") ? prop.BaseEntityPropertyName : prop.BaseEntity.Name + "." + prop.BaseEntityPropertyName);
                 }
             }
         }
