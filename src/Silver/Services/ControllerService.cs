@@ -24,7 +24,7 @@ namespace Silver.Services
             var items = new List<SilverComboBoxModel>();
             using var reader = command.ExecuteReader();
             while (reader.Read())
-                items.Add(new SilverComboBoxModel(reader[1]?.ToString(), reader[0]?.ToString(), null));
+                items.Add(new SilverComboBoxModel(reader[1]?.ToString(), reader[0]?.ToString(), null) { StringValue = reader[0]?.ToString() });
             return items;
         }
     }

@@ -196,7 +196,7 @@ namespace Silver.Models.EditModel.Controller
         private bool allowToggle;
         private bool allowAdd;
         private bool isExpanded;
-        private List<string> selectedValues = new List<string>();
+        private List<string> selectedValues;
         private List<string> transitionValues = new List<string>();
 
         public string Title { get => title; set => SetValue(ref title, value); }
