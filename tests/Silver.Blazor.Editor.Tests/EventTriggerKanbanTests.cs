@@ -119,6 +119,15 @@ public class EventTriggerKanbanTests : EditorContext
     }
 
     [Fact]
+    public void Opening_the_trigger_tab_of_a_controller_without_triggers_changes_nothing()
+    {
+        var page = Open("Orders", "EventTrigger");
+
+        Assert.Contains("No Event Trigger", page.Find(".tab-content").TextContent);
+        Assert.True(page.FindAll("button").Single(x => x.TextContent == "Apply").HasAttribute("disabled"));
+    }
+
+    [Fact]
     public void A_controller_without_a_lookup_labelled_property_cannot_start_a_board()
     {
         var page = Open("Users", "Kanban");

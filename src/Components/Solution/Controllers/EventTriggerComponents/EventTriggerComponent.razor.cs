@@ -28,7 +28,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.EventTriggerCompo
         /// </summary>
         protected override void OnParametersSet()
         {
-            SBC.EventTriggers ??= new();
             businessEntityEditModel = beEs.Get(Solution, SBC.SilverBusinessEntity!.BusinessEntity.Name);
         }
 
@@ -43,7 +42,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.EventTriggerCompo
 
         private void AddTrigger()
         {
-            SBC.EventTriggers!.EventTrigger ??= new();
+            (SBC.EventTriggers ??= new()).EventTrigger ??= new();
             SBC.EventTriggers.EventTrigger.Add(new());
         }
 
