@@ -58,13 +58,16 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
             IsVisible = false;
         }
 
+        private SubControllerEditComponent editor;
+
         /// <summary>
-        /// Only raises OnAdd with the current model; the dialog stays open until IsVisible is
-        /// cleared.
+        /// Raises OnAdd with the current model once the editor's validation passes; otherwise the
+        /// editor shows its messages. The dialog stays open until IsVisible is cleared.
         /// </summary>
         private void AddSubController()
         {
-            OnAdd.InvokeAsync(SubControlEditModel);
+            if (editor.Validate())
+                OnAdd.InvokeAsync(SubControlEditModel);
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                     builder.OpenElement(34, "div");
                     builder.AddAttribute(35, "class", "m-0");
                     builder.OpenComponent<SubControllerEditComponent>(36);
-                    // This editor rebuilds its EditContext whenever its parameters are set.
+                    // This editor rebuilds its EditContext when it gets another SubController.
                     builder.AddComponentParameter(37, "SubController", SelectedSubController);
                     builder.AddComponentParameter(38, "SBC", SBC);
                     builder.CloseComponent();

@@ -138,8 +138,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
         }
 
         /// <summary>
-        /// Runs on every parameter change, so a fresh EditContext and message store are built each
-        /// time. The validation handler is attached to the new context each time.
+        /// Runs on every parameter change; a fresh EditContext and message store are built only
+        /// for another SubController, so the messages of the last validation stay shown.
         /// </summary>
         protected override void OnParametersSet()
         {
@@ -152,7 +152,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
             if (SubController.WhereConstraints is null)
                 SubController.WhereConstraints = new ConstraintsEditModel();
 
-            editContext = new EditContext(SubController);
             if (SubController.BusinessController is not null)
             {
                 var beControlList = controllerES.GetControllersList(Solution);
@@ -161,10 +160,14 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                 SubControllerBusinessEntityEditModel = beList.FirstOrDefault(x => x.Name == subController.SilverBusinessEntity.BusinessEntityName);
             }
 
-            editContext.OnValidationRequested += HandleValidationRequested;
-            // The store is tied to this context, so messages added by the handler show in this
-            // form.
-            messageStore = new ValidationMessageStore(editContext);
+            if (editContext?.Model != SubController)
+            {
+                editContext = new EditContext(SubController);
+                editContext.OnValidationRequested += HandleValidationRequested;
+                // The store is tied to this context, so messages added by the handler show in this
+                // form.
+                messageStore = new ValidationMessageStore(editContext);
+            }
         }
 
         /// <summary>
@@ -198,6 +201,16 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Validates as the form's submit does; the add dialog's Add calls it, since that submit
+        /// button sits in the dialog's footer, outside this form.
+        /// </summary>
+        public bool Validate()
+        {
+            Submit(editContext);
+            return !editContext.GetValidationMessages().Any();
         }
 
         public void Submit(EditContext context)
