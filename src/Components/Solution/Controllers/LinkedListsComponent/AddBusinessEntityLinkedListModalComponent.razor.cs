@@ -42,7 +42,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
 
         Append orderByAppend = new ()
         {
-            Operator = "EQ"
+            Operator = "ASC"
         };
         
         List<SilverComboBoxModel> appendSource;
@@ -295,7 +295,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             };
             orderByAppend = new()
             {
-                Operator = "EQ"
+                Operator = "ASC"
             };
             pairedBusinessEntity = null;
         }
@@ -359,7 +359,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                 SBE.LinkedLists.BusinessEntityList.Add(BusinessEntityList);
                 // Notify listeners only after the list is in SBE, so they see the new entry.
                 appState.InvokeSBCListUpdated();
-                IsVisible = false;
+                // Closes with fresh drafts, so the next list does not share or re-prefix the
+                // appends just added.
+                OnModalClose();
             }
         }
         

@@ -95,7 +95,7 @@ namespace Silver.Models.EditModel.SilverBusinessEntity
 
     public class QueryExtensions : BaseEditModel
     {
-        private Where where;
+        private Where where = new Where();
         private OrderBy orderBy;
 
         public Where Where { get => where; set => SetValue(ref where, value); }
