@@ -506,8 +506,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             if (businessEntityList != null)
             {
                 var relatedBeName = Sbel.FirstOrDefault(x => x.SilverBusinessEntityListName == businessEntityList.BaseListName);
-                // When no pair is found, PairedBusinessEntity keeps its previous value rather than
-                // being cleared.
+                // When no pair is found, the previous list's pairing is cleared, so "No paired
+                // Business Entity!" shows.
+                PairedBusinessEntity = null;
                 if (relatedBeName != null && beEMList != null)
                 {
                     PairedBusinessEntity = beEMList.FirstOrDefault(x => x.Name == relatedBeName.Name);
