@@ -298,7 +298,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
             {
                 foreach (var p in be.Property)
                 {
-                    businessEntityPropertyList.Add(p.BaseEntityPropertyName);
+                    businessEntityPropertyList.Add(be.Behaviour == "Main" ? p.BaseEntityPropertyName : be.Name + "." + p.BaseEntityPropertyName);
                 }
             }
         }
@@ -336,10 +336,10 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
             var baseEntity = RoleBusinessEntityEditModel.BaseEntities.FirstOrDefault(x => x.Name == baseEntityName);
             if(baseEntity is not null)
             {
-                var property = baseEntity.Properties.Property.FirstOrDefault(x => x.BaseEntityPropertyName == comboBoxModel.Value);
+                var property = baseEntity.Properties.Property.FirstOrDefault(x => x.BaseEntityPropertyName == comboBoxModel.Text);
                 if (property is not null)
                 {
-                    mapping.SubControllerProperty = property.BaseEntityPropertyName;
+                    mapping.SubControllerProperty = RoleBusinessEntityEditModel.BaseEntity.First(x => x.Name == baseEntityName).Behaviour == "Main" ? property.BaseEntityPropertyName : baseEntityName + "." + property.BaseEntityPropertyName;
                 }
             }
         }
@@ -372,6 +372,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
         // row's old value.
         property.StringValue = changedProperty;
         UpdateExcludeProperties();
+        // ValueChanged is a plain Action, so the other rows see the new exclusions only by this.
+        StateHasChanged();
        }
 
        private void RolePropertyDelete(SilverComboBoxModel property)
