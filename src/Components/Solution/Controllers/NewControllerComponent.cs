@@ -20,7 +20,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
         [Inject] IDomainService domainService { get; set; }
 
         List<OleDBEditModel> Identifiers { get; set; } = new List<OleDBEditModel>();
-        List<string> TableNames { get; set; } = new List<string>();
+        List<string> TableNames => domainService.GetOledbDataBaseTableSchema(SelectedIdentifier.ConnectionString).Select(x => x.TABLE_NAME).ToList();
         public OleDBEditModel SelectedIdentifier { get; set; }
         public string SelectedTable { get; set; }
 
@@ -48,7 +48,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
             builder.CloseComponent();
             builder.CloseElement();
 
-            // TableNames is never filled in this class, so the table list stays as given here.
+            // TableNames reads the chosen identifier's tables on each render of the table picker.
             if (SelectedIdentifier is not null)
             {
                 builder.OpenElement(13, "div");
