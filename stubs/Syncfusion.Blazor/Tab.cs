@@ -36,8 +36,9 @@ namespace Syncfusion.Blazor.Navigations
         /// <summary>The rendered item at this position, or null.</summary>
         public TabItem GetTabItemByIndex(int index) => index >= 0 && index < _items.Count ? _items[index] : null;
 
-        internal TabItem SelectedTab => GetTabItemByIndex(_selected);
-        internal bool IsSelected(TabItem item) => _items.IndexOf(item) == _selected;
+        // A hidden selected tab gives way to the first visible one.
+        internal TabItem SelectedTab => GetTabItemByIndex(_selected) is { Visible: true } item ? item : _items.FirstOrDefault(i => i.Visible);
+        internal bool IsSelected(TabItem item) => item == SelectedTab;
         internal void Add(TabItem item) => _items.Add(item);
         internal void Remove(TabItem item) => _items.Remove(item);
         internal void RefreshContent() => Content?.Refresh();

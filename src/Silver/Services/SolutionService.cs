@@ -58,7 +58,7 @@ namespace Silver.Services
 
         public void SaveSolution(SilverSolution solution)
         {
-            var json = JsonConvert.SerializeObject(solution, Formatting.Indented);
+            var json = JsonConvert.SerializeObject(solution, Formatting.Indented, new Newtonsoft.Json.Converters.StringEnumConverter());
             File.WriteAllText(Path.Combine(Folder, solution.Configuration.Name + ".json"), json);
         }
 

@@ -72,7 +72,7 @@ namespace Silver.Models.EditModel
 
     public class Input
     {
-        public string ControlType { get; set; }
+        public string ControlType { get; set; } = "";
         public string LookupName { get; set; }
     }
 
