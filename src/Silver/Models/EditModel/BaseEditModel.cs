@@ -92,13 +92,15 @@ namespace Silver.Models.EditModel
             ChangeTracker = tracker;
             if (!recursive)
                 return;
-            // Resolved references ([JsonIgnore]) belong to other models and keep their own trackers.
+            // A resolved reference ([JsonIgnore]) that already has a tracker keeps it; one with none
+            // joins (a controller's silver business entity is edited on the controller's tabs).
             foreach (var property in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (property.GetIndexParameters().Length > 0 || property.IsDefined(typeof(JsonIgnoreAttribute)))
+                var resolved = property.IsDefined(typeof(JsonIgnoreAttribute));
+                if (property.GetIndexParameters().Length > 0 || resolved && !typeof(BaseEditModel).IsAssignableFrom(property.PropertyType))
                     continue;
                 var value = property.GetValue(this);
-                if (value is BaseEditModel model)
+                if (value is BaseEditModel model && (!resolved || model.ChangeTracker == null))
                     model.AttachTracker(tracker, true);
                 else if (value is IEnumerable items and not string)
                     foreach (var item in items.OfType<BaseEditModel>())
