@@ -208,7 +208,9 @@ namespace Silver.Blazor.Editor.Components.General
 
         private void trackerChanged()
         {
-            StateHasChanged();
+            // The cached models are shared by every circuit, so an edit may come from another
+            // circuit's thread.
+            InvokeAsync(StateHasChanged);
         }
 
 
