@@ -201,6 +201,8 @@ namespace Silver.Blazor.Editor.Components.General
                 // Runs before the tracker is taken so the flags are up to date for the first
                 // render after a parameter change.
                 CheckForGenerativeProperties();
+                // The applied notice belongs to the model that was applied, not to the next one.
+                saved &= tracker == EditModel.ChangeTracker;
                 tracker = EditModel.ChangeTracker;
                 tracker.Changed += trackerChanged;
             }
