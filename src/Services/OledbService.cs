@@ -528,6 +528,7 @@ namespace Silver.Blazor.Editor.Services
                 else
                 {
                     logList.Add($"column {newProperty.BaseEntityPropertyName} could not be added to {sqlCB.DatabaseName}");
+                    sr.Errors.Add(new Error(logList.Last()));
                     sr.Result = SilverActionResult.SilverActionsResults.Error;
                     // Stops at the first failure. Columns added earlier stay in the database, and
                     // the log lists them followed by the failing one.
