@@ -23,6 +23,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
         [Inject] IEditorAppState appState { get; set; }
         [Inject] IEditorService editorService { get; set; }
         [Inject] ISilverControllerEditService controllerES { get; set; }
+        [Inject] IAppUriUpdate uriUpdate { get; set; }
 
 
         private string suggestedSBCName = "";
@@ -114,6 +115,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
             this.editorService.ReloadEntities(Solution);
             this.appState.AddPendingSolution(Solution);
             this.toastService.ShowSuccess("Clone created!");
+            // Opening the clone re-renders the page, whose controller list then shows it.
+            this.uriUpdate.InvokeControllerUriUpdate(new UriInfo(false, true, UriInfo.UriEntityType.Controller, newController.Name, ["Attributes"]));
         }
 
     }
