@@ -50,6 +50,7 @@ namespace Syncfusion.Blazor.Inputs
     public class SfNumericTextBox<TValue> : ComponentBase
     {
         bool _hasMin;
+        int _clamped;   // a new key after clamping, so the browser shows the clamped value instead of the typed one
         [Parameter] public TValue Min { get; set; }
         [Parameter] public TValue Value { get; set; }
         [Parameter] public EventCallback<TValue> ValueChanged { get; set; }
@@ -64,6 +65,7 @@ namespace Syncfusion.Blazor.Inputs
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "input");
+            b.SetKey(_clamped);
             b.AddAttribute(1, "type", "number");
             b.AddAttribute(2, "class", "form-control");
             if (_hasMin) b.AddAttribute(3, "min", Convert.ToString(Min, CultureInfo.InvariantCulture));
@@ -77,7 +79,7 @@ namespace Syncfusion.Blazor.Inputs
             var raw = StandIn.Convert(e.Value, typeof(TValue));
             if (raw is null && default(TValue) is not null) { StateHasChanged(); return; }   // not a number: keep the old value
             var value = (TValue)raw;
-            if (_hasMin && Comparer<TValue>.Default.Compare(value, Min) < 0) value = Min;
+            if (_hasMin && Comparer<TValue>.Default.Compare(value, Min) < 0) { value = Min; _clamped++; }
             Value = value;
             await ValueChanged.InvokeAsync(value);
         }
