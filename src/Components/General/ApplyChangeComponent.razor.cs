@@ -201,6 +201,8 @@ namespace Silver.Blazor.Editor.Components.General
                 // Runs before the tracker is taken so the flags are up to date for the first
                 // render after a parameter change.
                 CheckForGenerativeProperties();
+                // The applied notice belongs to the model that was applied, not to the next one.
+                saved &= tracker == EditModel.ChangeTracker;
                 tracker = EditModel.ChangeTracker;
                 tracker.Changed += trackerChanged;
             }
@@ -208,7 +210,9 @@ namespace Silver.Blazor.Editor.Components.General
 
         private void trackerChanged()
         {
-            StateHasChanged();
+            // The cached models are shared by every circuit, so an edit may come from another
+            // circuit's thread.
+            InvokeAsync(StateHasChanged);
         }
 
 
