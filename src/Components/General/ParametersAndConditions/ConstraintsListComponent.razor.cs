@@ -13,8 +13,8 @@ namespace Silver.Blazor.Editor.Components.General.ParametersAndConditions
 {
     /// <summary>
     /// Rows of constraints that must all hold: a property of SourceBSE compared with a value, or
-    /// with a property of TargetBse when DoubleSideCompare is set. Shown inside an EditForm, with
-    /// the form's messages for each row's PropertyName beside it.
+    /// with a property of TargetBse when DoubleSideCompare is set. Inside an EditForm, the form's
+    /// messages for each row's PropertyName show beside it.
     /// </summary>
     public class ConstraintsListComponent : SilverSolutionComponentBase, IDisposable
     {
@@ -37,7 +37,8 @@ namespace Silver.Blazor.Editor.Components.General.ParametersAndConditions
                 if (subscribedContext is not null)
                     subscribedContext.OnValidationStateChanged -= ValidationStateChanged;
                 subscribedContext = EditContext;
-                subscribedContext.OnValidationStateChanged += ValidationStateChanged;
+                if (subscribedContext is not null)
+                    subscribedContext.OnValidationStateChanged += ValidationStateChanged;
             }
         }
 
@@ -47,12 +48,15 @@ namespace Silver.Blazor.Editor.Components.General.ParametersAndConditions
             builder.AddAttribute(1, "class", "table table-sm table-valign-center mb-1");
             builder.AddAttribute(2, "style", "table-layout:fixed;");
             builder.OpenElement(3, "thead");
-            builder.OpenElement(4, "tr");
-            builder.OpenElement(5, "th");
-            builder.AddAttribute(6, "colspan", "4");
-            builder.AddContent(7, Title);
-            builder.CloseElement();
-            builder.CloseElement();
+            if (Title is not null)
+            {
+                builder.OpenElement(4, "tr");
+                builder.OpenElement(5, "th");
+                builder.AddAttribute(6, "colspan", "4");
+                builder.AddContent(7, Title);
+                builder.CloseElement();
+                builder.CloseElement();
+            }
             builder.AddMarkupContent(8, "<tr><th>Property</th><th width=\"15%\">Operator</th><th>"
                 + (DoubleSideCompare ? "Target property" : "Value") + "</th><th width=\"8%\"></th></tr>");
             builder.CloseElement();
@@ -69,7 +73,7 @@ namespace Silver.Blazor.Editor.Components.General.ParametersAndConditions
                 builder.AddComponentParameter(15, "ValueChanged", new Action<string>(value => constraint.PropertyName = value));
                 builder.CloseComponent();
                 // Messages are keyed to the constraint's PropertyName, as the caller adds them.
-                foreach (var message in EditContext.GetValidationMessages(FieldIdentifier.Create(() => constraint.PropertyName)))
+                foreach (var message in EditContext?.GetValidationMessages(FieldIdentifier.Create(() => constraint.PropertyName)) ?? [])
                 {
                     builder.OpenElement(16, "div");
                     builder.AddAttribute(17, "class", "validation-message text-danger small");
