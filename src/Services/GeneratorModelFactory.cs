@@ -318,7 +318,7 @@ namespace Silver.Blazor.Editor.Services
                     glookup.LinkedProperties.Add(gProperty.Name);
                     // The method is rebuilt on each link, so the parameters always follow the
                     // lookup's current Where.Append list.
-                    glookup.Method = (new GRepositoryMethod() { MethodName = "Get" + lookupName + "Lookup", Parameters = GmethodParameters });
+                    glookup.Method = (new GRepositoryMethod("Get" + lookupName + "Lookup", GmethodParameters));
                 }
             }
 
@@ -378,6 +378,9 @@ namespace Silver.Blazor.Editor.Services
                 // null on load instead of taking initializer values.
                 string json = JsonConvert.SerializeObject(GControllerList, settings);
                 File.WriteAllText(solutionPath, json);
+                // The list in memory is what the file now holds, so a later load keeps it instead
+                // of rereading the file.
+                solutionId = solution.Configuration.ID;
                 return true;
             }
             catch (FileNotFoundException ex)

@@ -263,6 +263,7 @@ namespace Silver.Blazor.Editor.Components.General
             if (EditModel is Models.GController gController)
             {
                 gModelFactory.SaveGControllerJson(Solution);
+                tracker.AcceptChanges();
 
                 appState.InvokeSuccessNotification("Code Generator Saved!");
             }
