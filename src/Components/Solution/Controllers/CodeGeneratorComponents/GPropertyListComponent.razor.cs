@@ -70,8 +70,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
                     foreach (var property in entity.Properties.Properties)
                     {
                         // Case-insensitive match; if several entities have a property with this
-                        // name, the last one found stays selected.
-                        if (property.Name.ToLower() == currentUri[6].ToLower())
+                        // name, a selected one of that name stays, otherwise the first one found.
+                        if (property.Name.ToLower() == currentUri[6].ToLower() && SelectedGProperty?.Name != property.Name)
                         {
                             SelectedGProperty = property;
                             await InvokeAsync(StateHasChanged);

@@ -135,12 +135,13 @@ public class ModelGeneratorComponent : SilverSolutionComponentBase, IDisposable
             if (entity.Properties is null) continue;
             foreach (GProperty prop in entity.Properties.Properties)
             {
-                // This is a plain substring test. Every matching property overwrites gProperty, so
-                // the last match across all entities wins. A short name can also match inside a
-                // longer one.
+                // This is a plain substring test. A matching property replaces gProperty unless
+                // gProperty already has that name (base entities can share a name, such as the
+                // key), so the property picked in the list stays. A short name can also match
+                // inside a longer one.
                 if (location.Href.Contains(prop.Name))
                 {
-                    this.gProperty = prop;
+                    if (gProperty?.Name != prop.Name) this.gProperty = prop;
                     // Announces the property tab through the shared app state, so other
                     // subscribers and OnPropertyTabSelect see the same flag.
                     appState.InvokeGPropertyTabSelected(true);
