@@ -19,7 +19,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
     {
         [CascadingParameter(Name = "GController")] public GController GController { get; set; }
         [Parameter] public EventCallback<GLookup> SelectedLookup { get; set; }
-        private string baseUri;
         public string FilterText { get; set; } = "";
         private GLookup SelectedGLookup { get; set; }
 
@@ -83,9 +82,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
                         builder.OpenElement(24, "li");
                         builder.AddMarkupContent(25, "<small>Used in:</small> ");
                         builder.OpenElement(26, "a");
-                        // The primary colour is dropped on a selected row so the link stays
-                        // readable on the blue background.
-                        builder.AddAttribute(27, "class", "text-decoration-none " + (isSelected ? "" : "text-primary"));
+                        // The link turns white on a selected row so it stays readable on the
+                        // blue background.
+                        builder.AddAttribute(27, "class", "text-decoration-none " + (isSelected ? "text-white" : "text-primary"));
                         // Without this the link click would also reach the row and select the
                         // lookup before navigating.
                         builder.AddEventStopPropagationAttribute(28, "onclick", true);
@@ -113,15 +112,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
             }
         }
 
-        /// <summary>
-        /// The page address is read once at start-up and reused as the base for every property
-        /// link.
-        /// </summary>
-        protected override async Task OnInitializedAsync()
-        {
-            var currentUri = await jsHandler.GetLocation();
-            baseUri = currentUri.Href;
-        }
         private async Task SelectLookup(GLookup gLookup)
         {
             SelectedGLookup = gLookup;
@@ -129,14 +119,16 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
         }
         /// <summary>
         /// The accordion and property tab are opened in app state before the URL changes so the
-        /// target view is ready. Example: base /Editor/7/Controllers/Orders and property Status
-        /// give /Editor/7/Controllers/Orders/Status.
+        /// target view is ready. The address is built from the controller shown here, as the
+        /// current address may already hold a property or name another controller. Example:
+        /// solution 7, controller Orders and property Status give
+        /// /Editor/7/BusinessControllers/Orders/GenerateCode/Status.
         /// </summary>
         private async Task NavigateToLinkedProperty(string propertyName)
         {
             appState.InvokeGModelAccordionSelected(true);
             appState.InvokeGPropertyTabSelected(true);
-            await jsHandler.UpdateUrl($"{baseUri}/{propertyName}", true);
+            await jsHandler.UpdateUrl($"{NavManger.BaseUri}Editor/{Solution.Configuration.ID}/BusinessControllers/{GController.ControllerName}/GenerateCode/{propertyName}", true);
         }
     }
 }
