@@ -17,10 +17,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
     public class RepositoryGeneratorComponent : SilverSolutionComponentBase
     {
         private string controllerName;
-        /// <summary>
-        /// Never assigned here, so it stays null when lookups are reattached in OnParametersSet.
-        /// </summary>
-        private IChangeTracker tracker;
 
         [CascadingParameter(Name = "GController")] public GController GController { get; set; }
         /// <summary>
@@ -128,9 +124,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
                 controllerName = GController.ControllerName;
                 foreach (var item in GController.Repository.Lookups.Lookups)
                 {
-                    // Each lookup of the new controller gets the tracker with false as the second
-                    // argument.
-                    item.AttachTracker(tracker,false);
+                    // Each lookup of the new controller gets the controller's tracker with false as
+                    // the second argument.
+                    item.AttachTracker(GController.ChangeTracker,false);
                 }
                 StateHasChanged();
             }
