@@ -278,10 +278,12 @@ public class CodeGeneratorComponent : SilverSolutionComponentBase, IDisposable
 
     protected override async Task OnParametersSetAsync()
     {
-        // The whole load runs on a thread-pool thread, so fields are set off the renderer's
-        // context. The render after OnParametersSetAsync completes picks them up; nothing here
-        // calls StateHasChanged directly.
-        await Task.Run(() =>
+        // Yielding first lets the spinner render; the load then runs on the renderer's context,
+        // so loads started by quick re-renders run one after another, each with the current
+        // Controller, and never create the same controller twice. The render after
+        // OnParametersSetAsync completes picks the fields up; nothing here calls StateHasChanged
+        // directly.
+        await Task.Yield();
         {
             if (Controller != null)
             {
@@ -290,8 +292,9 @@ public class CodeGeneratorComponent : SilverSolutionComponentBase, IDisposable
                 List<BusinessEntityEditModel> beModelListFull = bseService.GetList(Solution);
 
                 // The controller is only usable when an entity with the same Name exists in both
-                // lists. A null list skips its check rather than flagging a flaw. Once set,
-                // xmlFlaw is never reset to false.
+                // lists. A null list skips its check rather than flagging a flaw. The flag is
+                // cleared first, as the same instance shows the next controller.
+                xmlFlaw = false;
                 if (beModelListFull != null && !beModelListFull.Any(x => x.Name == Controller.Name))
                 {
                     xmlFlaw = true;
@@ -324,7 +327,7 @@ public class CodeGeneratorComponent : SilverSolutionComponentBase, IDisposable
                 // nothing renders anyway, so the spinner never shows.
                 isLoading = false;
             }
-        });
+        }
     }
     #endregion
 
