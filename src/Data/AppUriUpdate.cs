@@ -25,19 +25,15 @@ namespace Silver.Blazor.Editor.Data
 
         public UriInfo(bool isApp, bool isController, UriEntityType uriEntityType, string className, List<string> layers)
         {
-            IsApp = isApp;
             IsController = isController;
-            EntityType = uriEntityType;
             ClassName = className;
             Layers = layers;
         }
 
-        public bool IsApp { get; }
         /// <summary>
         /// True to open the address; false to only show it in the address bar.
         /// </summary>
         public bool IsController { get; }
-        public UriEntityType EntityType { get; }
         public string ClassName { get; }
         public List<string> Layers { get; }
         public string UriPath => string.Join("/", new[] { "BusinessControllers", ClassName }.Concat(Layers));
