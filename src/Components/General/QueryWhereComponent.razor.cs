@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using Microsoft.AspNetCore.Components.Web;
-using Silver.Blazor.Editor.Components.Solution;
+using System.Collections.ObjectModel;
 using Silver.Blazor.Editor.Components.Solution.BusinessEntityComp;
-using Silver.Models.EditModel.BusinessEntity;
 using Silver.Models.EditModel.SilverBusinessEntity;
 using Silver.Models.ViewModels;
 using Syncfusion.Blazor.DropDowns;
@@ -13,22 +11,24 @@ namespace Silver.Blazor.Editor.Components.General
     /// <summary>
     /// Editor of a linked list's where appends: each compares a property of the cascaded business
     /// entity with a "$$...$$" variable or with a property of the controller's entity, stored as
-    /// "BusinessEntityProperty:&lt;name&gt;" like the add dialog stores it. Rows are edited or
-    /// removed in place, the last row adds one; every change raises OnChange.
+    /// "BusinessEntityProperty:&lt;name&gt;" like the add dialog stores it.
     /// </summary>
-    public class QueryWhereComponent : SilverSolutionComponentBase
+    public class QueryWhereComponent : QueryAppendsComponent
     {
         [Parameter] public Where Where { get; set; }
         [Parameter] public EventCallback<Where> OnChange { get; set; }
         [Parameter] public bool LinkedListsView { get; set; }
-        [CascadingParameter(Name = "BusinessEntity")] public BusinessEntityEditModel BusinessEntity { get; set; }
         [CascadingParameter(Name = "SBE")] public SilverBusinessEntityEditModel SBE { get; set; }
 
-        private const string PropertyPrefix = "BusinessEntityProperty:";
         private static readonly List<string> operators = new() { "EQ", "NE", "GT", "GE", "LT", "LE" };
         private List<SilverComboBoxModel> valueSource;
-        private Append editing;
-        private Append draft = new() { Operator = "EQ" };
+
+        protected override string Title => "Where";
+        protected override string TableHead => "<thead><tr><th>Property</th><th width=\"15%\">Operator</th><th>Value</th><th width=\"12%\"></th></tr></thead>";
+        protected override string TableClass => LinkedListsView ? base.TableClass : "table table-valign-center mb-0";
+        protected override string DefaultOperator => "EQ";
+        protected override ObservableCollection<Append> Appends { get => Where.Appends; set => Where.Appends = value; }
+        protected override Task RaiseChange() => OnChange.InvokeAsync(Where);
 
         protected override void OnParametersSet()
         {
@@ -36,87 +36,20 @@ namespace Silver.Blazor.Editor.Components.General
             valueSource = SBE.BusinessEntity.BaseEntity.SelectMany(b => b.Property.Select(p => new SilverComboBoxModel(b.Name + ": " + p.BaseEntityPropertyName, p.BaseEntityPropertyName, b.Name))).ToList();
         }
 
-        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        protected override void RenderCells(RenderTreeBuilder builder, Append append)
         {
-            builder.OpenElement(0, "div");
-            builder.AddAttribute(1, "class", "card w-100");
-            builder.AddMarkupContent(2, "<div class=\"card-header font-weight-bold\">Where</div>");
-            builder.OpenElement(3, "table");
-            builder.AddAttribute(4, "class", LinkedListsView ? "table table-sm table-valign-center mb-0" : "table table-valign-center mb-0");
-            builder.AddAttribute(5, "style", "table-layout:fixed;");
-            builder.AddMarkupContent(6, "<thead><tr><th>Property</th><th width=\"15%\">Operator</th><th>Value</th><th width=\"12%\"></th></tr></thead>");
-            builder.OpenElement(7, "tbody");
-            foreach (var append in Where.Appends)
-            {
-                builder.OpenElement(8, "tr");
-                builder.SetKey(append);
-                if (append == editing)
-                {
-                    builder.OpenRegion(9);
-                    RenderEditors(builder, append);
-                    builder.CloseRegion();
-                    builder.OpenElement(10, "td");
-                    builder.OpenElement(11, "button");
-                    builder.AddAttribute(12, "type", "button");
-                    builder.AddAttribute(13, "class", "btn btn-sm");
-                    builder.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => editing = null));
-                    builder.AddMarkupContent(15, "<i class=\"fas fa-check text-success\"></i>");
-                    builder.CloseElement();
-                    builder.CloseElement();
-                }
-                else
-                {
-                    builder.OpenElement(16, "td");
-                    builder.AddContent(17, append.PropertyName);
-                    builder.CloseElement();
-                    builder.OpenElement(18, "td");
-                    builder.AddContent(19, append.Operator);
-                    builder.CloseElement();
-                    builder.OpenElement(20, "td");
-                    builder.AddContent(21, WithoutPrefix(append.PropertyValue));
-                    builder.CloseElement();
-                    builder.OpenElement(22, "td");
-                    builder.OpenElement(23, "button");
-                    builder.AddAttribute(24, "type", "button");
-                    builder.AddAttribute(25, "class", "btn btn-sm");
-                    builder.AddAttribute(26, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => editing = append));
-                    builder.AddMarkupContent(27, "<i class=\"fas fa-pen\"></i>");
-                    builder.CloseElement();
-                    builder.OpenElement(28, "button");
-                    builder.AddAttribute(29, "type", "button");
-                    builder.AddAttribute(30, "class", "btn btn-sm");
-                    builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Remove(append)));
-                    builder.AddMarkupContent(32, "<i class=\"fas fa-trash-alt text-danger\"></i>");
-                    builder.CloseElement();
-                    builder.CloseElement();
-                }
-                builder.CloseElement();
-            }
-
-            builder.OpenElement(33, "tr");
-            builder.OpenRegion(34);
-            RenderEditors(builder, draft);
-            builder.CloseRegion();
-            builder.OpenElement(35, "td");
-            builder.OpenElement(36, "button");
-            builder.AddAttribute(37, "type", "button");
-            builder.AddAttribute(38, "class", "btn btn-sm btn-primary");
-            builder.AddAttribute(39, "disabled", string.IsNullOrEmpty(draft.PropertyName));
-            builder.AddAttribute(40, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Add));
-            builder.AddMarkupContent(41, "<i class=\"fas fa-plus\"></i>");
+            builder.OpenElement(0, "td");
+            builder.AddContent(1, append.PropertyName);
             builder.CloseElement();
+            builder.OpenElement(2, "td");
+            builder.AddContent(3, append.Operator);
             builder.CloseElement();
-            builder.CloseElement();
-
-            builder.CloseElement();
-            builder.CloseElement();
+            builder.OpenElement(4, "td");
+            builder.AddContent(5, WithoutPrefix(append.PropertyValue));
             builder.CloseElement();
         }
 
-        /// <summary>
-        /// Cells editing one append; changes to the draft row are kept until Add.
-        /// </summary>
-        private void RenderEditors(RenderTreeBuilder builder, Append append)
+        protected override void RenderEditors(RenderTreeBuilder builder, Append append)
         {
             builder.OpenElement(0, "td");
             builder.OpenComponent<BusinessEntityPropertyDropDown>(1);
@@ -178,23 +111,5 @@ namespace Silver.Blazor.Editor.Components.General
             append.PropertyValue = string.IsNullOrEmpty(value) || value.StartsWith("$$") ? value : PropertyPrefix + value;
             return Changed(append);
         }
-
-        private Task Changed(Append append) => append == draft ? Task.CompletedTask : OnChange.InvokeAsync(Where);
-
-        private Task Add()
-        {
-            Where.Appends.Add(draft);
-            draft = new() { Operator = "EQ" };
-            return OnChange.InvokeAsync(Where);
-        }
-
-        private Task Remove(Append append)
-        {
-            Where.Appends.Remove(append);
-            return OnChange.InvokeAsync(Where);
-        }
-
-        private static string WithoutPrefix(string value) =>
-            value is not null && value.StartsWith(PropertyPrefix) ? value[PropertyPrefix.Length..] : value;
     }
 }
