@@ -136,9 +136,9 @@ public class GGenerator : IGGenerator
         tempCode += "{\n";
 
         // Properties are de-duplicated by Name, and the first base entity listed wins. The same
-        // list feeds the declarations and both constructors, so they stay in step.
+        // list of enabled properties feeds the declarations and both constructors, so they stay in step.
         var properties = gController.Model.GBaseEntities.BaseEntities.SelectMany(x => x.Properties.Properties).ToList()
-            .DistinctBy(x => x.Name).ToList();
+            .DistinctBy(x => x.Name).Where(x => x.Enable).ToList();
         var finalBody = "";
 
         finalBody += GenerateModelProperties(gController, properties);
@@ -323,9 +323,7 @@ public class GGenerator : IGGenerator
             if (prop.Enable)
             {
                 var isNullable = prop.IsNullable ? "?" : "";
-                // An empty CustomName falls back to Name. Only the declaration uses it, and the
-                // constructors below assign by property.Name.
-                var name = !string.IsNullOrEmpty(prop.CustomName) ? prop.CustomName : prop.Name;
+                var name = MemberName(prop);
 
                 // Each line of a multi-line summary gets its own "/// " prefix, so the generated
                 // XML doc comment stays well formed line by line.
@@ -366,6 +364,24 @@ public class GGenerator : IGGenerator
         return result;
     }
     
+    /// <summary>
+    /// An empty CustomName falls back to Name. The declaration, the constructors and the key read in
+    /// UpdateAsync all use this member name.
+    /// </summary>
+    private static string MemberName(GProperty prop)
+    {
+        return !string.IsNullOrEmpty(prop.CustomName) ? prop.CustomName : prop.Name;
+    }
+
+    /// <summary>
+    /// The column or business-entity property a constructor reads is always the property's Name. A
+    /// custom-named member does not declare that name, so it is emitted as a string literal.
+    /// </summary>
+    private static string SourceName(GProperty prop)
+    {
+        return MemberName(prop) == prop.Name ? $"nameof({prop.Name})" : $"\"{prop.Name}\"";
+    }
+
     private static string GenerateModelCtor(string className)
     {
         var result = "";
@@ -386,9 +402,9 @@ public class GGenerator : IGGenerator
         {
             // The column check lets a DataRow from a narrower query build the model. Columns that
             // are absent keep their default values.
-            temp += "if (row.Table.Columns.Contains(nameof(" + property.Name + ")))\n";
+            temp += "if (row.Table.Columns.Contains(" + SourceName(property) + "))\n";
             temp += "{\n";
-            temp += $"{AddIdentation(1)}{property.Name} = row.GetProperty<{property.Type}>(nameof({property.Name}));\n";
+            temp += $"{AddIdentation(1)}{MemberName(property)} = row.GetProperty<{property.Type}>({SourceName(property)});\n";
             temp += "}\n";
         }
 
@@ -417,7 +433,7 @@ public class GGenerator : IGGenerator
         var temp = "";
         foreach (var property in properties)
         {
-            temp += $"{property.Name} = be.GetProperty<{property.Type}>(nameof({property.Name}));\n";
+            temp += $"{MemberName(property)} = be.GetProperty<{property.Type}>({SourceName(property)});\n";
         }
 
         temp = AddIdentationToLines(1, temp);
@@ -559,7 +575,7 @@ public class GGenerator : IGGenerator
         result += "}\n";
         
         result += "\n";
-        result += $"public void DeleteAsync(string key)\n";
+        result += $"public async Task DeleteAsync(string key)\n";
         result += "{\n";
         temp = "";
         temp += $"var sbe = await controllerService.GetSbeAsync(_controllerName, key);\n";
@@ -581,8 +597,7 @@ public class GGenerator : IGGenerator
         var temp = "";
         // This needs a base entity flagged Main that has a property flagged KeyProperty. If either
         // is missing, FirstOrDefault returns null and generation throws NullReferenceException.
-        // The key's Name, not its CustomName, is used as the member read from the model.
-        temp += $"var sbe = await controllerService.GetSbeAsync(_controllerName, {LowerTheFirstChar(gController.Model.ClassName)}.{gController.Model.GBaseEntities.BaseEntities.FirstOrDefault(x=>x.Main).Properties.Properties.FirstOrDefault(x=>x.KeyProperty).Name});\n";
+        temp += $"var sbe = await controllerService.GetSbeAsync(_controllerName, {LowerTheFirstChar(gController.Model.ClassName)}.{MemberName(gController.Model.GBaseEntities.BaseEntities.FirstOrDefault(x=>x.Main).Properties.Properties.FirstOrDefault(x=>x.KeyProperty))});\n";
         temp += $"await controllerService.UpdateSbeAsync({LowerTheFirstChar(gController.Model.ClassName)}.GetEntity(sbe.Data), true);\n";
         temp += "if (controllerService.Errors.Count > 0)\n";
         temp += "{\n";
@@ -689,7 +704,7 @@ public class GGenerator : IGGenerator
                 }
             }
 
-            body += $"var table = await _controllerService.GetLookup(nameOfLookup, filters);\n";
+            body += $"var table = await controllerService.GetLookup(nameOfLookup, filters);\n";
             
             // Non-DataTable lookups add one new ReturnType instance per row. The row values are
             // not copied, so ReturnType needs a parameterless constructor.

@@ -3,6 +3,7 @@ using Silver.Blazor.Editor.Models;
 using Silver.Blazor.Editor.Services;
 using Silver.Services.EditorServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Silver.Blazor.Editor.Tests;
@@ -128,6 +129,32 @@ public class GeneratorTests : IDisposable
         Assert.DoesNotContain("DeleteAsync", repository);
         Assert.DoesNotContain("partial class OrdersModel", repository);
         Assert.Contains("#region Lookup", repository);
+    }
+
+    [Fact]
+    public void Generated_code_uses_only_the_members_it_declares()
+    {
+        var generator = app.Get<IGGenerator>();
+        var gController = CreateOrders();
+        var properties = gController.Model.GBaseEntities.BaseEntities.SelectMany(x => x.Properties.Properties).ToList();
+        properties.First(x => x.Name == "OrderId").CustomName = "OrderKey";
+        properties.First(x => x.Name == "Priority").Enable = false;
+        gController.Repository.Delete = true;
+        gController.Repository.IncludeLookups = true;
+
+        var code = generator.EncloseModelAndRepoWithNameSpace(app.Solution, gController);
+        var declared = Regex.Matches(code, @"public \S+ (\w+) \{get;").Select(x => x.Groups[1].Value).ToList();
+        Assert.Contains("OrderKey", declared);
+        Assert.DoesNotContain("Priority", code);
+        var beAssigned = Regex.Matches(code, @"(\w+) = be\.GetProperty").Select(x => x.Groups[1].Value);
+        var rowAssigned = Regex.Matches(code, @"(\w+) = row\.GetProperty").Select(x => x.Groups[1].Value);
+        Assert.Equal(declared.Where(x => x != "Errors"), beAssigned);
+        Assert.Equal(declared.Where(x => x != "Errors"), rowAssigned);
+        Assert.Contains("OrderKey = be.GetProperty<string>(\"OrderId\");", code);
+        Assert.Contains("GetSbeAsync(_controllerName, ordersModel.OrderKey)", code);
+        Assert.Contains("public async Task DeleteAsync(string key)", code);
+        Assert.Contains("await controllerService.GetLookup(", code);
+        Assert.DoesNotContain("_controllerService", code);
     }
 
     [Fact]
