@@ -1,4 +1,7 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Silver.Blazor.Editor.Components.Pages;
 using Xunit;
 
 namespace Silver.Blazor.Editor.Tests;
@@ -26,5 +29,16 @@ public class ControllerPageTests : EditorContext
 
         page.WaitForAssertion(() => Assert.Contains(content, page.Find(".tab-content").TextContent));
         Assert.Equal(controller, page.Find(".breadcrumbs-card.active h3").TextContent);
+    }
+
+    [Theory]
+    [InlineData("NoSuchController", "Controller not does not exist!")]
+    [InlineData(null, "Controller not selected!")]
+    public void An_address_without_a_known_controller_says_why(string controller, string message)
+    {
+        Services.GetRequiredService<NavigationManager>().NavigateTo("http://localhost/Editor/demo/BusinessControllers" + (controller == null ? "" : "/" + controller));
+        var page = Render<BusinessControllers>(p => p.Add(x => x.SolutionId, "demo").Add(x => x.ControllerName, controller));
+
+        Assert.Equal(message, page.Find("h1.display-4").TextContent);
     }
 }
