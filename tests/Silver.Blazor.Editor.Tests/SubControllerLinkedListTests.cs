@@ -54,6 +54,13 @@ public class SubControllerLinkedListTests : EditorContext
         page.FindAll(".tab-content tbody button.text-danger")[2].Click();
         dialogs.Find(".sf-confirm .btn-primary").Click();
         page.WaitForAssertion(() => Assert.Equal(new[] { "Orders of the customer", "Users of the customer" }, Rows(page)));
+
+        page.FindAll(".tab-content .custom-hoverable-table tbody tr")[0].Click();
+        Assert.Equal("Orders of the customer", page.Find(".tab-content .col input.form-control").GetAttribute("value"));
+        page.FindAll(".tab-content tbody button.text-danger")[0].Click();
+        dialogs.Find(".sf-confirm .btn-primary").Click();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "Users of the customer" }, Rows(page)));
+        Assert.Empty(page.FindAll(".tab-content .col input.form-control"));
     }
 
     [Fact]

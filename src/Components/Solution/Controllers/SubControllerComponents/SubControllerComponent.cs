@@ -160,6 +160,10 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                 if (SBC.SubControllers.Any(x=> x == sc))
                 {
                     SBC.SubControllers.Remove(sc);
+                    if (SelectedSubController == sc)
+                    {
+                        DeSelect();
+                    }
                     // The re-render is queued through InvokeAsync on the component's dispatcher,
                     // since this runs after the awaited dialog.
                     await InvokeAsync(StateHasChanged);
