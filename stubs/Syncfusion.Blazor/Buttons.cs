@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion Blazor's SfSwitch and SfCheckBox: plain Bootstrap form-check inputs with two-way Checked.
+// Stand-in for Syncfusion Blazor's SfSwitch and SfCheckBox: plain Bootstrap 4 custom-switch and form-check inputs with two-way Checked.
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -14,6 +14,7 @@ namespace Syncfusion.Blazor.Buttons
 
     public class SfSwitch<TChecked> : ComponentBase
     {
+        readonly string _id = StandIn.NewId("sf-switch-");
         [Parameter] public TChecked Checked { get; set; }
         [Parameter] public EventCallback<TChecked> CheckedChanged { get; set; }
         [Parameter] public Expression<Func<TChecked>> CheckedExpression { get; set; }
@@ -24,14 +25,20 @@ namespace Syncfusion.Blazor.Buttons
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "div");
-            b.AddAttribute(1, "class", StandIn.Css("form-check form-switch", CssClass));
+            b.AddAttribute(1, "class", StandIn.Css("custom-control custom-switch", CssClass));
             b.OpenElement(2, "input");
-            b.AddAttribute(3, "class", "form-check-input");
+            b.AddAttribute(3, "class", "custom-control-input");
             b.AddAttribute(4, "type", "checkbox");
             b.AddAttribute(5, "role", "switch");
-            b.AddAttribute(6, "name", Name);
-            b.AddAttribute(7, "checked", Checked is true);
-            b.AddAttribute(8, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnChange));
+            b.AddAttribute(6, "id", _id);
+            b.AddAttribute(7, "name", Name);
+            b.AddAttribute(8, "checked", Checked is true);
+            b.AddAttribute(9, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnChange));
+            b.CloseElement();
+            // Bootstrap 4 draws the switch on the label, which toggles the hidden input it is for.
+            b.OpenElement(10, "label");
+            b.AddAttribute(11, "class", "custom-control-label");
+            b.AddAttribute(12, "for", _id);
             b.CloseElement();
             b.CloseElement();
         }

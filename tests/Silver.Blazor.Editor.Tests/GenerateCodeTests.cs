@@ -82,7 +82,7 @@ public class GenerateCodeTests : EditorContext
         Assert.Contains("\"Summery\":\"Order total\"", saved);
 
         // An edit after the first save stays in the editor's model; the code editor shows it.
-        page.FindAll(".col-9 input.form-check-input")[1].Change(true);
+        page.FindAll(".col-9 input[role=switch]")[1].Change(true);
         page.Find("button[title='Open generated model in code editor']").Click();
         Assert.Equal("http://localhost/Editor/demo/CodeEditor/Orders", Services.GetRequiredService<NavigationManager>().Uri);
         var editor = Render<CodeEditor>(p => p.Add(x => x.SolutionId, "demo").Add(x => x.ControllerName, "Orders"));
@@ -126,12 +126,12 @@ public class GenerateCodeTests : EditorContext
         Row(page, "OrderId").Click();
         At(Controllers + "Orders/GenerateCode/OrderId");
         // The switch re-renders the whole tab, which reads the address again.
-        page.FindAll(".col-9 input.form-check-input")[1].Change(true);
+        page.FindAll(".col-9 input[role=switch]")[1].Change(true);
 
         Assert.Contains("bg-primary", Row(page, "OrderId").ClassName);
         Assert.DoesNotContain("bg-primary", Row(page, "OrderId", 1).ClassName);
         Assert.Equal("Orders", page.FindAll(".col-9 input.form-control")[2].GetAttribute("value"));
-        Assert.True(page.FindAll(".col-9 input.form-check-input")[1].HasAttribute("checked"));
+        Assert.True(page.FindAll(".col-9 input[role=switch]")[1].HasAttribute("checked"));
     }
 
     [Fact]
