@@ -118,6 +118,24 @@ public class GenerateCodeTests : EditorContext
     }
 
     [Fact]
+    public void A_cleared_lookup_leaves_the_repository_and_an_unknown_name_is_cleared()
+    {
+        var page = OpenGenerateCode("Orders");
+        page.FindAll(".accordion-button")[0].Click();
+        Button(page, "Property").Click();
+        Row(page, "StatusId").Click();
+        page.Find(".col-9 input[list]").Change("");
+        Row(page, "OrderDate").Click();
+        page.Find(".col-9 input[list]").Change("NoSuchLookup");
+        Assert.Equal("", page.Find(".col-9 input[list]").GetAttribute("value"));
+
+        page.FindAll(".accordion-button")[0].Click();
+        page.FindAll(".accordion-button")[1].Click();
+        Button(page, "Lookup").Click();
+        Assert.DoesNotContain(page.FindAll(".lookup-list tr span"), x => x.TextContent == "OrderStatuses");
+    }
+
+    [Fact]
     public void A_property_name_shared_by_two_base_entities_keeps_the_chosen_one_selected()
     {
         var page = OpenGenerateCode("Orders");

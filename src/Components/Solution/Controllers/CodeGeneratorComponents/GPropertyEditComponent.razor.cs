@@ -44,12 +44,12 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
         }
 
         /// <summary>
-        /// Runs on selection only; clearing the combo box or typing a value changes LookupName
-        /// through the binding without calling UpdateLookup.
+        /// Runs on every change of the combo box: a picked, cleared (empty) or typed name.
         /// </summary>
-        async Task LookupSelected(SelectEventArgs<LookUpEditModel> args)
+        async Task LookupSelected(string? lookupName)
         {
-            gModelFactory.UpdateLookup(Solution!, GController!, GProperty!, args.ItemData.Name);
+            GProperty!.LookupName = lookupName ?? "";
+            gModelFactory.UpdateLookup(Solution!, GController!, GProperty, GProperty.LookupName);
             await UpdateState.InvokeAsync();
         }
     }
