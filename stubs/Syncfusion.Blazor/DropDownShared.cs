@@ -14,12 +14,6 @@ namespace Syncfusion.Blazor.DropDowns
         public TItem ItemData { get; set; }
     }
 
-    /// <summary>Arguments of ComboBoxEvents.OnValueSelect.</summary>
-    public class SelectEventArgs<TItem>
-    {
-        public TItem ItemData { get; set; }
-    }
-
     public class DropDownListFieldSettings : ComponentBase
     {
         [CascadingParameter] internal IFieldHost Host { get; set; }
@@ -50,14 +44,6 @@ namespace Syncfusion.Blazor.DropDowns
     {
         [CascadingParameter] internal SfDropDownList<TValue, TItem> Parent { get; set; }
         [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
-        protected override void OnInitialized() { if (Parent != null) Parent.Events = this; }
-        void IDisposable.Dispose() { if (Parent?.Events == this) Parent.Events = null; }
-    }
-
-    public class ComboBoxEvents<TValue, TItem> : ComponentBase, IDisposable
-    {
-        [CascadingParameter] internal SfComboBox<TValue, TItem> Parent { get; set; }
-        [Parameter] public EventCallback<SelectEventArgs<TItem>> OnValueSelect { get; set; }
         protected override void OnInitialized() { if (Parent != null) Parent.Events = this; }
         void IDisposable.Dispose() { if (Parent?.Events == this) Parent.Events = null; }
     }

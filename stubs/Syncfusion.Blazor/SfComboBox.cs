@@ -19,7 +19,6 @@ namespace Syncfusion.Blazor.DropDowns
         [Parameter] public FilterType FilterType { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
 
-        internal ComboBoxEvents<TValue, TItem> Events { get; set; }
         void IFieldHost.SetFields(string text, string value, string groupBy) { if (_fields.Set(text, value, groupBy)) StateHasChanged(); }
 
         IList<TItem> Items => DataSource?.ToList() ?? new List<TItem>();
@@ -64,13 +63,13 @@ namespace Syncfusion.Blazor.DropDowns
             if (match >= 0)
             {
                 var item = items[match];
-                if (Events != null) await Events.OnValueSelect.InvokeAsync(new SelectEventArgs<TItem> { ItemData = item });
                 value = _fields.ValueOf<TValue>(item);
             }
             else if (text.Length == 0) value = default;
             else if (typeof(TValue) == typeof(string)) value = (TValue)(object)text;   // custom value
             else { StateHasChanged(); return; }                                       // unknown text: keep the old value
             Value = value;
+            StateHasChanged();   // render the typed value first, so a value the parent then replaces reaches the box
             await ValueChanged.InvokeAsync(value);
         }
     }
