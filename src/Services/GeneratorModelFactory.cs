@@ -332,10 +332,9 @@ namespace Silver.Blazor.Editor.Services
 
                 if (be.Count > 0)
                 {
-                    // Only the first base entity that holds the property is scanned, so lookups
-                    // used only by properties of other base entities are dropped from the rebuilt
-                    // list.
-                    List<GProperty> lookProps = be.First().Properties.Properties.Where(x => !string.IsNullOrEmpty(x.LookupName)).ToList(); //list of the properties which still use a lookup.
+                    // The properties of all base entities are scanned, as ExtractLookups does, so a
+                    // lookup stays while a property of any base entity still uses it.
+                    List<GProperty> lookProps = gController.Model.GBaseEntities.BaseEntities.SelectMany(x => x.Properties.Properties).Where(x => !string.IsNullOrEmpty(x.LookupName)).ToList(); //list of the properties which still use a lookup.
                     ObservableCollection<GLookup> gLookups = new ObservableCollection<GLookup>();
                     foreach (GProperty lookupProp in lookProps)
                     {
@@ -343,6 +342,11 @@ namespace Silver.Blazor.Editor.Services
                         // Repository.Lookups, so every remaining lookup name must have a matching
                         // GLookup here.
                         gLookups.Add(gController.Repository.Lookups.Lookups.First(x=> x.LookupName == lookupProp.LookupName )); //adds the associated lookups to gLookups list to be used declared above.
+                    }
+
+                    foreach (GLookup gLookup in gLookups)
+                    {
+                        gLookup.LinkedProperties.RemoveAll(x => x == gProperty.Name); //the cleared property is no longer used in the lookups that stay.
                     }
 
                     gController.Repository.Lookups.Lookups = gLookups;

@@ -123,6 +123,13 @@ public class GenerateCodeTests : EditorContext
         var page = OpenGenerateCode("Orders");
         page.FindAll(".accordion-button")[0].Click();
         Button(page, "Property").Click();
+        foreach (var name in new[] { "Total", "Notes" })
+        {
+            Row(page, name).Click();
+            page.Find(".col-9 input[list]").Change("Countries");
+        }
+        Row(page, "Total").Click();
+        page.Find(".col-9 input[list]").Change("");
         Row(page, "StatusId").Click();
         page.Find(".col-9 input[list]").Change("");
         Row(page, "OrderDate").Click();
@@ -133,6 +140,19 @@ public class GenerateCodeTests : EditorContext
         page.FindAll(".accordion-button")[1].Click();
         Button(page, "Lookup").Click();
         Assert.DoesNotContain(page.FindAll(".lookup-list tr span"), x => x.TextContent == "OrderStatuses");
+        // Notes is a property of the other base entity, OrderExtras.
+        var lookup = page.FindAll(".lookup-list tr").Single(x => x.QuerySelector("span").TextContent == "Countries");
+        Assert.Equal("Used in: Notes", Text(lookup.QuerySelector("li")));
+
+        page.FindAll(".accordion-button")[1].Click();
+        page.FindAll(".accordion-button")[0].Click();
+        Button(page, "Property").Click();
+        Row(page, "Notes").Click();
+        page.Find(".col-9 input[list]").Change("");
+        page.FindAll(".accordion-button")[0].Click();
+        page.FindAll(".accordion-button")[1].Click();
+        Button(page, "Lookup").Click();
+        Assert.Equal(new[] { "CustomersByCountry" }, page.FindAll(".lookup-list tr span").Select(x => x.TextContent));
     }
 
     [Fact]
