@@ -35,6 +35,9 @@ public class GenerateCodeTests : EditorContext
         At(Controllers + controller + "/GenerateCode");
         var page = Open(controller, "GenerateCode");
         page.WaitForElement(".accordion-button");
+        // The tab renders its load from a thread-pool continuation. A click dispatched while that
+        // still holds the renderer is queued and runs after the test has read the page.
+        page.InvokeAsync(() => { }).Wait();
         return page;
     }
 
