@@ -27,10 +27,9 @@ public class GGenerator : IGGenerator
     {
         var tempCode = "";
         var baseEntityList = new List<BaseEntityEditModel>();
-        foreach (var entity in beModel.BaseEntity)
+        foreach (var entity in beModel.BaseEntity.Where(x => beList.Any(y => y.Name == x.Name)))
         {
-            // The order follows beModel.BaseEntity. A name with no match in beList adds null, and
-            // the Select below then throws NullReferenceException.
+            // The order follows beModel.BaseEntity. A name with no match in beList is left out.
             baseEntityList.Add(beList.FirstOrDefault(x => x.Name == entity.Name));
         }
 
@@ -656,11 +655,11 @@ public class GGenerator : IGGenerator
                 parameter = string.Join(", ", parList.ToArray());
             }
 
-            // DataTable is returned as is. Any other return type is wrapped in List<> in the async
+            // DataTable is returned as is. Any other return type is wrapped in List<> in the
             // signature.
             var returnType = lookup.ReturnType == "DataTable" ? "DataTable" : $"List<{lookup.ReturnType}>";
             var methodName = lookup.Method.IsAsync ? $"{lookup.Method.MethodName}Async({parameter})" : $"{lookup.Method.MethodName}({parameter})";
-            var signature = lookup.Method.IsAsync ? $"async Task<{returnType}> {methodName}" : $"{lookup.ReturnType} {methodName}";
+            var signature = lookup.Method.IsAsync ? $"async Task<{returnType}> {methodName}" : $"{returnType} {methodName}";
             if (!string.IsNullOrEmpty(lookup.Method.Summery))
             {
                 result += "/// <summary>\n";
@@ -704,7 +703,7 @@ public class GGenerator : IGGenerator
                 }
             }
 
-            body += $"var table = await controllerService.GetLookup(nameOfLookup, filters);\n";
+            body += lookup.Method.IsAsync ? $"var table = await controllerService.GetLookup(nameOfLookup, filters);\n" : $"var table = controllerService.GetLookup(nameOfLookup, filters).Result;\n";
             
             // Non-DataTable lookups add one new ReturnType instance per row. The row values are
             // not copied, so ReturnType needs a parameterless constructor.
@@ -762,8 +761,8 @@ public class GGenerator : IGGenerator
         {
             temp += $"public async Task<bool> {partialMethod.Method.MethodName}(string id)\n";
             temp += "{\n";
-            temp += $"{AddIdentation(1)}var sbe = GetSbe(id);\n";
-            temp += $"{AddIdentation(1)}var res = await ExecuteMethodAsync(methodName, silverBusinessEntity);\n";
+            temp += $"{AddIdentation(1)}var sbe = await controllerService.GetSbeAsync(_controllerName, id);\n";
+            temp += $"{AddIdentation(1)}var res = await ExecuteMethodAsync(\"{partialMethod.Method.MethodName}\", sbe);\n";
             temp += $"{AddIdentation(1)}return res;\n";
             temp += "}\n";
             

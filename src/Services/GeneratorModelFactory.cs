@@ -55,13 +55,12 @@ namespace Silver.Blazor.Editor.Services
                         GController gController;
             if (be is not null)
             {
-                // Looked up again by the same name, so this is the entity found above.
-                ICollection<Silver.Models.EditModel.BusinessEntity.BaseEntity> beIR = businessEntities.FirstOrDefault(x => x.Name == businessController.Name).BaseEntity;
+                // Looked up again by the same name, so this is the entity found above; base entities
+                // that the solution no longer holds are left out.
+                ICollection<Silver.Models.EditModel.BusinessEntity.BaseEntity> beIR = businessEntities.FirstOrDefault(x => x.Name == businessController.Name).BaseEntity.Where(x => baseEntitiesList.Any(y => y.Name == x.Name)).ToList();
                 List<BaseEntityEditModel> baseEntities = new List<BaseEntityEditModel>();
                 foreach (Silver.Models.EditModel.BusinessEntity.BaseEntity entity in beIR)
                 {
-                    // FirstOrDefault can add null when no base entity of that name exists;
-                    // AddGProperty then fails on its Properties.
                     baseEntities.Add(baseEntitiesList.FirstOrDefault(x => x.Name == entity.Name));
                 }
                 GBaseEntities gBaseEntities = AddGBaseEntities(baseEntities, beIR);
@@ -338,10 +337,11 @@ namespace Silver.Blazor.Editor.Services
                     ObservableCollection<GLookup> gLookups = new ObservableCollection<GLookup>();
                     foreach (GProperty lookupProp in lookProps)
                     {
-                        // First throws if a property still names a lookup that has no entry in
-                        // Repository.Lookups, so every remaining lookup name must have a matching
-                        // GLookup here.
-                        gLookups.Add(gController.Repository.Lookups.Lookups.First(x=> x.LookupName == lookupProp.LookupName )); //adds the associated lookups to gLookups list to be used declared above.
+                        // A property may still name a lookup that has no entry in Repository.Lookups
+                        // (one without a Where.Append list); it adds nothing.
+                        GLookup usedLookup = gController.Repository.Lookups.Lookups.FirstOrDefault(x=> x.LookupName == lookupProp.LookupName );
+                        if (usedLookup != null)
+                            gLookups.Add(usedLookup); //adds the associated lookups to gLookups list to be used declared above.
                     }
 
                     foreach (GLookup gLookup in gLookups)
@@ -418,8 +418,8 @@ namespace Silver.Blazor.Editor.Services
                     string solutionPath = GetSolutionPath(solution);
 
 
-                    // With no file the method returns before solutionId is set, so the next call
-                    // looks for the file again.
+                    // With no file the list starts empty for this solution, so the previous
+                    // solution's controllers are not kept.
                     if (File.Exists(solutionPath))
                     {
                         var jsonString = File.ReadAllText(solutionPath);
@@ -431,10 +431,10 @@ namespace Silver.Blazor.Editor.Services
 
                         }
                     }
-                    else return;
+                    else GControllerList = new GControllerList();
 
-                    // solutionId is stored only after a successful read, so a failed load is
-                    // retried on the next call.
+                    // solutionId is stored only after the file was read or found missing, so a
+                    // failed load is retried on the next call.
                     solutionId = solution.Configuration.ID;
                 }
                 catch (FileNotFoundException ex)

@@ -229,10 +229,10 @@ namespace Silver.Blazor.Editor.Services
             // Replace exsisting database name in connection string if any
             if (database != null && database.ToString() != "")
             {
-                // Removes the catalog name wherever it occurs as text, so the connection opens at
-                // server level and a missing database does not count as an unreachable server. Any
-                // other part of the string that contains the same text is also removed.
-                connectionString = connectionString.Replace(database.ToString(), "");
+                // Removes the catalog, so the connection opens at server level and a missing
+                // database does not count as an unreachable server.
+                oleDbConnectionString.Remove("initial catalog");
+                connectionString = oleDbConnectionString.ConnectionString;
             }
 
             OleDbConnection? connection = new OleDbConnection(connectionString);
@@ -269,8 +269,8 @@ namespace Silver.Blazor.Editor.Services
         {
             try
             {
-                var conn = new OleDbConnection(conString);
-                var cmd = new OleDbCommand(cmdText, conn);
+                using var conn = new OleDbConnection(conString);
+                using var cmd = new OleDbCommand(cmdText, conn);
                 conn.Open();
                 cmd.ExecuteNonQuery();
                 conn.Close();

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using Silver.Application;
 using Silver.Blazor.Editor.Models;
 using Silver.Blazor.Editor.Services;
 using Silver.Services.EditorServices;
@@ -38,6 +39,10 @@ public class GeneratorTests : IDisposable
         Assert.Equal(new[] { "CustomerId" }, lookup.LinkedProperties);
         Assert.Equal("GetCustomersByCountryLookup", lookup.Method.MethodName);
         Assert.Equal(new[] { "CountryId:guid", "IsActive:int" }, lookup.Method.Parameters.Select(x => x.Name + ":" + x.DataType));
+
+        // A base entity that the business entity still names but the solution no longer holds is left out.
+        app.Solution.BaseEntities.RemoveAll(x => x.Name == "OrderExtras");
+        Assert.Equal(new[] { "Orders" }, CreateOrders().Model.GBaseEntities.BaseEntities.Select(x => x.Name));
     }
 
     [Fact]
@@ -57,6 +62,10 @@ public class GeneratorTests : IDisposable
         Assert.Equal("OrderModel", loaded.Model.ClassName);
         Assert.Equal(2, loaded.Model.GBaseEntities.BaseEntities.Count);
         Assert.Equal("GetCustomersByCountryLookup", loaded.Repository.Lookups.Lookups.Single(x => x.LookupName == "CustomersByCountry").Method.MethodName);
+
+        // A solution with no saved file starts with an empty list, not the previous solution's.
+        fresh.LoadGControllerJson(new SilverSolution { Configuration = { ID = "other", Name = "Other" } });
+        Assert.Empty(fresh.GControllerList.GControllers);
     }
 
     [Fact]
@@ -76,6 +85,15 @@ public class GeneratorTests : IDisposable
         factory.UpdateLookup(app.Solution, gController, total, "");
         Assert.DoesNotContain(gController.Repository.Lookups.Lookups, x => x.LookupName == "Countries");
         Assert.Contains(gController.Repository.Lookups.Lookups, x => x.LookupName == "OrderStatuses");
+
+        // A lookup without a Where.Append list gets no repository entry, and clearing another property leaves it be.
+        app.Get<ILookupEditService>().GetLookups(app.Solution).Single(x => x.Name == "Countries").Domain.OleDB.QueryExtensions.Where.Append = null;
+        total.LookupName = "Countries";
+        factory.UpdateLookup(app.Solution, gController, total, "Countries");
+        var status = gController.Model.GBaseEntities.BaseEntities[0].Properties.Properties.Single(x => x.Name == "StatusId");
+        status.LookupName = "";
+        factory.UpdateLookup(app.Solution, gController, status, "");
+        Assert.Equal(new[] { "CustomersByCountry" }, gController.Repository.Lookups.Lookups.Select(x => x.LookupName));
     }
 
     [Fact]
@@ -141,6 +159,8 @@ public class GeneratorTests : IDisposable
         properties.First(x => x.Name == "Priority").Enable = false;
         gController.Repository.Delete = true;
         gController.Repository.IncludeLookups = true;
+        gController.Repository.IncludeMethods = true;
+        gController.Repository.ExtendedMethods.ExtendedMethods.Add(new GExtendedMethod { Method = new GRepositoryMethod("Approve", null) });
 
         var code = generator.EncloseModelAndRepoWithNameSpace(app.Solution, gController);
         var declared = Regex.Matches(code, @"public \S+ (\w+) \{get;").Select(x => x.Groups[1].Value).ToList();
@@ -155,6 +175,7 @@ public class GeneratorTests : IDisposable
         Assert.Contains("public async Task DeleteAsync(string key)", code);
         Assert.Contains("await controllerService.GetLookup(", code);
         Assert.DoesNotContain("_controllerService", code);
+        Assert.Contains("public async Task<bool> Approve(string id)\n\t\t{\n\t\t\tvar sbe = await controllerService.GetSbeAsync(_controllerName, id);\n\t\t\tvar res = await ExecuteMethodAsync(\"Approve\", sbe);\n", code);
     }
 
     [Fact]
@@ -174,7 +195,8 @@ public class GeneratorTests : IDisposable
         lookup.ReturnType = "Customer";
         lookup.Method.IsAsync = false;
         code = generator.GenerateRepoLookup(app.Solution, gController);
-        Assert.Contains("public Customer GetCustomersByCountryLookup(string countryId, int isActive)", code);
+        Assert.Contains("public List<Customer> GetCustomersByCountryLookup(string countryId, int isActive)", code);
+        Assert.Contains("var table = controllerService.GetLookup(nameOfLookup, filters).Result;", code);
         Assert.Contains("customerList.Add(new Customer());", code);
     }
 
@@ -187,6 +209,10 @@ public class GeneratorTests : IDisposable
         Assert.StartsWith("public class OrdersModel\n{\n", code);
         Assert.Single(code.Split('\n'), x => x.Contains(" OrderId "));
         Assert.Contains("\tpublic string Notes {get; set;}\n", code);
+        Assert.Contains("\tpublic DateTime? OrderDate {get; set;}\n", code);
+
+        // A base entity missing from the list is left out.
+        code = app.Get<IGGenerator>().GetBusinessEntitiesModelCode(businessEntity, app.Get<IBaseEntityEditService>().GetBaseEntityList(app.Solution).Where(x => x.Name != "OrderExtras").ToList());
         Assert.Contains("\tpublic DateTime? OrderDate {get; set;}\n", code);
     }
 }
