@@ -158,7 +158,7 @@ public class ControllerSettingsTests : EditorContext
     public void Generate_and_apply_creates_the_missing_table()
     {
         var layout = Render<MainLayout>();
-        var (cut, _) = ApplyOnOrders(null);
+        var (cut, orders) = ApplyOnOrders(null);
 
         cut.Find("button.pr-2").Click();
         Assert.Equal("New BaseEntity", cut.Find(".modal-body h4").TextContent);
@@ -167,6 +167,12 @@ public class ControllerSettingsTests : EditorContext
         Assert.Empty(cut.FindAll(".modal"));
         Assert.Empty(Columns());
         Assert.Contains("UnSaved Changes!", cut.Markup);
+        // Another kind of model creates no table, and with no model the button is disabled.
+        cut.Render(p => p.Add(x => x.EditModel, app.Get<ISilverControllerEditService>().GetController(app.Solution, "Customers")));
+        Assert.Equal("Apply", cut.Find("button.pr-2").TextContent);
+        cut.Render(p => p.Add(x => x.EditModel, (BaseEditModel)null));
+        Assert.True(cut.Find("button.pr-2").HasAttribute("disabled"));
+        cut.Render(p => p.Add(x => x.EditModel, orders));
 
         cut.Find("button.pr-2").Click();
         cut.Find(".modal-footer .btn-primary").Click();

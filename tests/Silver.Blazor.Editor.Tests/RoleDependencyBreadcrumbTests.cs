@@ -103,6 +103,8 @@ public class RoleDependencyBreadcrumbTests : EditorContext
     {
         Assert.Empty(Open("Customers", "Attributes").FindAll("#tab-Role, #tab-Dashboard"));
         Assert.Equal(2, Open("Users", "Attributes").FindAll("#tab-Role, #tab-Dashboard").Count);
+        // Without a controller the Role tab renders nothing.
+        Assert.Empty(Render<Components.Solution.Controllers.RoleComponents.RoleComponent>().Markup);
     }
 
     [Fact]

@@ -61,6 +61,11 @@ public class SubControllerLinkedListTests : EditorContext
         dialogs.Find(".sf-confirm .btn-primary").Click();
         page.WaitForAssertion(() => Assert.Equal(new[] { "Users of the customer" }, Rows(page)));
         Assert.Empty(page.FindAll(".tab-content .col input.form-control"));
+
+        // A sub controller naming a controller that is gone still opens in the editor.
+        tab.Instance.SBC.SubControllers.Single().BusinessController = "Gone";
+        page.FindAll(".tab-content .custom-hoverable-table tbody tr")[0].Click();
+        Assert.Equal("Users of the customer", page.Find(".tab-content .col input.form-control").GetAttribute("value"));
     }
 
     [Fact]
@@ -85,6 +90,11 @@ public class SubControllerLinkedListTests : EditorContext
     public void Linked_lists_are_added_selected_from_the_address_and_deleted_after_confirming()
     {
         browser.Setup<bool>("confirmMessage", _ => true).SetResult(true);
+        // Before its entity and lists arrive, the Add dialog opens with an empty body.
+        var alone = Render<Components.Solution.Controllers.LinkedListsComponent.AddLinkListModalComponent>(p => p.Add(x => x.SBC, new() { Name = "Customers" }));
+        alone.Find("button").Click();
+        Assert.Contains("New LinkedList", alone.Find(".modal").TextContent);
+        Assert.Empty(alone.FindAll(".modal table"));
         var page = Open("Customers", "LinkedLists/CustomerOrders");
         Assert.Equal("CustomerOrders", page.Find(".tab-content .card-body input.form-control").GetAttribute("value"));
         Assert.Contains("$$Local:CustomerId$$", page.Find(".tab-content").TextContent);
@@ -124,6 +134,10 @@ public class SubControllerLinkedListTests : EditorContext
 
         page.Find(".breadcrumbs-card.active .content-modal .text-primary[title='Navigate to customerorders linked list']").Click();
         Assert.EndsWith("/BusinessControllers/Customers/LinkedLists/CustomerOrders", Services.GetRequiredService<NavigationManager>().Uri);
+
+        // Linked lists without their list show the empty table.
+        app.Get<ISilverBusinessEntityEditService>().GetList(app.Solution).Single(x => x.Name == "Orders").LinkedLists = new();
+        Assert.Contains("doesn't have any", Open("Orders", "LinkedLists/CustomerOrders").Find(".tab-content .custom-hoverable-table tbody").TextContent);
     }
 
     [Fact]
@@ -137,6 +151,13 @@ public class SubControllerLinkedListTests : EditorContext
 
         layout.WaitForAssertion(() => Assert.Contains("Another linked list with this name exists!", layout.Markup));
         Assert.Equal(2, LinkedLists("Customers").Count());
+
+        // A typed decimal that names no property is a float. The toast's timer may hold the
+        // renderer, so the click can run after Click returns.
+        page.Find(".modal input.form-control").Change("Prices");
+        page.Find(".modal input[list]").Change("1.5");
+        page.Find(".modal .justify-content-end .btn").Click();
+        page.WaitForAssertion(() => Assert.Equal("float", LinkedLists("Customers").Single(x => x.Name == "Prices").Domain.OleDB.QueryExtensions.Where.Appends.Single().DataType));
     }
 
     private static string IndexOf(AngleSharp.Dom.IElement select, string text) =>

@@ -56,8 +56,8 @@ namespace Silver.Blazor.Editor.Components.General
             __builder.OpenElement(2, "button");
             __builder.AddAttribute(3, "class", "btn btn-primary pr-2");
             // Enabled only while the tracker reports changes; tracker is set in OnParametersSet,
-            // so a null EditModel leaves it null and this line throws.
-            __builder.AddAttribute(4, "disabled", !tracker.HasChanges);
+            // so a null EditModel leaves it null and the button disabled.
+            __builder.AddAttribute(4, "disabled", tracker?.HasChanges != true);
             __builder.AddAttribute(5, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, PrecheckApplyChange));
             // The label changes to "Generate and apply" when a table or a column has to be
             // created, matching the branch PrecheckApplyChange takes.
@@ -65,7 +65,7 @@ namespace Silver.Blazor.Editor.Components.General
             __builder.CloseElement();
             // The unsaved warning takes priority over the saved notice, so "applied" is shown only
             // once the tracker reports no changes.
-            if (tracker.HasChanges)
+            if (tracker?.HasChanges == true)
             {
                 __builder.AddMarkupContent(7, "<small class=\"text-warning\">\n            UnSaved Changes!\n        </small>");
             }
@@ -223,12 +223,15 @@ namespace Silver.Blazor.Editor.Components.General
         private void CheckForGenerativeProperties()
         {
             var e = EditModel;
+            // Cleared first, so another kind of model is not left with the previous entity's
+            // schema work.
+            isBaseEntityNew = false;
+            hasNewColumns = false;
             if (e is BaseEntityEditModel baseEntity)
             {
                 BaseEntityEditModel = baseEntity;
 
-                // Without an OleDB domain the flags keep their previous values, which start as
-                // false.
+                // Without an OleDB domain the flags stay false.
                 if (baseEntity.Domain.OleDB is not null)
                 {
                     var cTables = domainService.GetOledbDataBaseTableSchema(GetDataBaseConnectionString());

@@ -27,8 +27,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
         [Parameter]public Silver.Models.EditModel.Controller.BusinessControllerEditModel SBC { get; set; }
         protected override void OnParametersSet()
         {
-            // An empty or null Icon leaves the previous preview in place instead of clearing it.
-            if(SBC!=null && !string.IsNullOrEmpty(SBC.Icon))
+            // An empty or null Icon clears the preview, so another controller's icon does not stay.
+            if(SBC!=null)
             {
                 iconPreviewer = SBC.Icon;
             }

@@ -45,7 +45,7 @@ public partial class ControllersComponent : SilverSolutionComponentBase, IDispos
         // segment.
         string uri = controllerTab.GetTabItemByIndex(args.SelectedIndex)?.ID;
         if(string.IsNullOrEmpty(uri))
-            uri =  "ExtractBasicController";
+            uri =  "ExtractController";
 
         // The path holds a single segment, the tab ID. The entity name is taken from SBC, so SBC
         // must be non-null here. That holds because tabs render only in the non-null branch of

@@ -37,11 +37,10 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComp
             // so it is replaced rather than a second one appended.
             if(checkUri.Length > 6)
             {
-                // Removes every path segment equal to segment 6 or segment 0, not just those
-                // positions; a property name matching an earlier segment also drops that segment.
-                // Segment 0 is the empty string before the leading slash, so empty segments go
-                // too.
-                checkUri = checkUri.Where(w => w != checkUri[6] && w != checkUri[0]).ToArray();
+                // Removes segment 6 by its position, so an earlier segment of the same name stays,
+                // and every segment equal to segment 0. Segment 0 is the empty string before the
+                // leading slash, so empty segments go too.
+                checkUri = checkUri.Where((w, i) => i != 6 && w != checkUri[0]).ToArray();
                 var uri = NavManager.BaseUri + string.Join("/",checkUri) + "/" + gProperty.Name;
                 await jsHandler.UpdateUrl(uri,true);
             }

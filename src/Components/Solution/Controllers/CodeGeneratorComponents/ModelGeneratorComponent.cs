@@ -121,11 +121,13 @@ public class ModelGeneratorComponent : SilverSolutionComponentBase, IDisposable
     }
     /// <summary>
     /// Runs on every parameter set. It re-reads the cascaded controller's model and looks for a
-    /// property whose name occurs in the current address.
+    /// property whose name is the property segment of the current address.
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
         BrowserLocation location = await jsHandler.GetLocation();
+        // Segment 6 of the path is the property's name, as GPropertyListComponent reads it.
+        string[] segments = location.Pathname.Split("/");
         // GController must be set before this runs, or this dereference throws. The Controller tab
         // gets this same model object.
         GModel = GController.Model;
@@ -135,11 +137,10 @@ public class ModelGeneratorComponent : SilverSolutionComponentBase, IDisposable
             if (entity.Properties is null) continue;
             foreach (GProperty prop in entity.Properties.Properties)
             {
-                // This is a plain substring test. A matching property replaces gProperty unless
-                // gProperty already has that name (base entities can share a name, such as the
-                // key), so the property picked in the list stays. A short name can also match
-                // inside a longer one.
-                if (location.Href.Contains(prop.Name))
+                // Case-insensitive match on the property segment. A matching property replaces
+                // gProperty unless gProperty already has that name (base entities can share a
+                // name, such as the key), so the property picked in the list stays.
+                if (segments.Length > 6 && segments[6].ToLower() == prop.Name.ToLower())
                 {
                     if (gProperty?.Name != prop.Name) this.gProperty = prop;
                     // Announces the property tab through the shared app state, so other

@@ -151,9 +151,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.KanbanComponents
                 builder.AddAttribute(72, "class", "statuses-container mb-2");
                 builder.OpenElement(73, "label");
                 builder.AddMarkupContent(74, "Status:\n");
-                // Only a null list shows the warning. An empty list that the multiselect hands
-                // back after every item is cleared shows nothing.
-                if (Column.SelectedValues == null)
+                // A null list and the empty list that the multiselect hands back after every item
+                // is cleared both show the warning.
+                if (Column.SelectedValues == null || Column.SelectedValues.Count == 0)
                 {
                     builder.AddMarkupContent(75, "<span class=\"ms-1 text-danger\">* This field is empty</span>");
                 }

@@ -261,6 +261,11 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
 
         protected override void OnParametersSet()
         {
+            // As in BuildContent, nothing is prepared until the entity and SBE are present.
+            if (BusinessEntity == null || SBE == null)
+            {
+                return;
+            }
             // Flatten every property of every base entity into one grouped list for the filter
             // value combo box. An entity "Order" with a property "Id" yields the text "Order: Id",
             // the value "Id" and the group "Order".
@@ -411,6 +416,12 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             {
                 return "int";
             }
+            // These are reached only by numbers that are not plain Int32 values, such as "1.5" or
+            // values beyond the int range.
+            if (double.TryParse(value, out _) || decimal.TryParse(value, out _) || float.TryParse(value, out _))
+            {
+                return "float";
+            }
             if (DateTime.TryParse(value, out _))
             {
                 return "datetime";
@@ -422,12 +433,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             if (TimeSpan.TryParse(value, out _))
             {
                 return "time";
-            }
-            // These are reached only by numbers that are not plain Int32 values, such as "1.5" or
-            // values beyond the int range.
-            if (double.TryParse(value, out _) || decimal.TryParse(value, out _) || float.TryParse(value, out _))
-            {
-                return "float";
             }
             if (Guid.TryParse(value, out _))
             {

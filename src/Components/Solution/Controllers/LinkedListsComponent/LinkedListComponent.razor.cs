@@ -169,9 +169,9 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             builder.OpenElement(9, "div");
             builder.AddAttribute(10, "class", "col-2 p-0");
             builder.OpenElement(11, "table");
-            // With LinkedLists null the comparison is null != 0, which is true, so hover stays on
-            // even though the table shows the empty message.
-            var hoverClass = SBE.LinkedLists?.BusinessEntityList.Count != 0 ? "table-hover" : "";
+            // With LinkedLists or its list null the comparison is null != 0, which is true, so
+            // hover stays on even though the table shows the empty message.
+            var hoverClass = SBE.LinkedLists?.BusinessEntityList?.Count != 0 ? "table-hover" : "";
             builder.AddAttribute(12, "class", $"table table-sm {hoverClass} table-valign-center custom-hoverable-table");
             builder.AddMarkupContent(13, "<thead><tr><th colspan=\"2\">Name</th><th colspan=\"2\">Action</th></tr></thead>");
             builder.OpenElement(14, "tbody");
@@ -440,7 +440,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                     {
                         var numberOfTokenSplit = !string.IsNullOrEmpty(Uri) ? Uri.Split("/").Count() : 0;
 
-                        if (numberOfTokenSplit > 0 && SBE.LinkedLists != null && SBE.LinkedLists.BusinessEntityList.Count() > 0)
+                        if (numberOfTokenSplit > 0 && SBE.LinkedLists != null && SBE.LinkedLists.BusinessEntityList?.Count() > 0)
                         {
                             var name = Uri.Split("/");
                             // The last segment is taken as the list name. A trailing slash yields

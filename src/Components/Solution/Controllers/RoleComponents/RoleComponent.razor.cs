@@ -62,10 +62,15 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
 
         /// <summary>
         /// Ensures both collection levels exist before rendering, then clears the selection,
-        /// because a new SBC may not contain the old selection.
+        /// because a new SBC may not contain the old selection. With no SBC nothing renders, so
+        /// nothing is prepared.
         /// </summary>
         protected override void OnParametersSet()
         {
+            if (SBC is null)
+            {
+                return;
+            }
             SBC.Roles ??= new RolesEditModel();
             SBC.Roles.Roles ??= new ObservableCollection<RoleEditModel>();
             DeSelect();

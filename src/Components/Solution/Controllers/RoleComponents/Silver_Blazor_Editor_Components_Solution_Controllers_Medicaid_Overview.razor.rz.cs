@@ -292,8 +292,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
         {
             businessEntityPropertyList = new();
             // Names from all base entities of the role business entity are flattened into one
-            // list, and RolePropertyChange checks against it. The list is rebuilt only when a role
-            // entity is found; otherwise it keeps its earlier content.
+            // list. The list is rebuilt only when a role entity is found; otherwise it keeps its
+            // earlier content.
             foreach (var be in RoleBusinessEntityEditModel.BaseEntity)
             {
                 foreach (var p in be.Property)
@@ -356,7 +356,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.RoleComponents
         {
             RoleEditModel.RoleProperties.Add(changedProperty);
         }
-        else if (businessEntityPropertyList.Contains(property.StringValue))
+        else
         {
             var index = RoleEditModel.RoleProperties.IndexOf(property.StringValue);
             if (index == -1)

@@ -155,9 +155,10 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
             if (SubController.BusinessController is not null)
             {
                 var beControlList = controllerES.GetControllersList(Solution);
-                // If no controller has this name, subController is null and the next line throws.
+                // If no controller has this name, subController is null and no target entity is
+                // found.
                 var subController = beControlList.FirstOrDefault(x=> x.Name == SubController.BusinessController);
-                SubControllerBusinessEntityEditModel = beList.FirstOrDefault(x => x.Name == subController.SilverBusinessEntity.BusinessEntityName);
+                SubControllerBusinessEntityEditModel = beList.FirstOrDefault(x => x.Name == subController?.SilverBusinessEntity.BusinessEntityName);
             }
 
             if (editContext?.Model != SubController)
