@@ -239,7 +239,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             builder.AddMarkupContent(112, "<td></td>");
             builder.AddMarkupContent(113, "<td>Visible</td>");
             builder.OpenElement(114, "td");
-            builder.OpenComponent<TriStateBasementCallButtons>(115);
+            builder.OpenComponent<TriStateBooleanButtons>(115);
             builder.AddAttribute(116, "Value", BusinessEntityList.Visible);
             builder.AddAttribute(117, "ValueChanged", EventCallback.Factory.Create<string>(this, value => BusinessEntityList.Visible = value));
             builder.CloseComponent();

@@ -314,7 +314,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                 builder.AddMarkupContent(83, "<td></td>");
                 builder.AddMarkupContent(84, "<td>Visible</td>");
                 builder.OpenElement(85, "td");
-                builder.OpenComponent<TriStateBasementCallButtons>(86);
+                builder.OpenComponent<TriStateBooleanButtons>(86);
                 builder.AddComponentParameter(87, "Value", businessEntityList.Visible);
                 builder.AddComponentParameter(88, "ValueChanged", EventCallback.Factory.Create<string>(this, value => businessEntityList.Visible = value));
                 builder.CloseComponent();

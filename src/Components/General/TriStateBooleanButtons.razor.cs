@@ -9,7 +9,7 @@ namespace Silver.Blazor.Editor.Components.General
     /// Three toggle buttons True / False / Unset for a setting stored as "true", "false" or null;
     /// the button matching Value is highlighted and a click raises ValueChanged with its value.
     /// </summary>
-    public class TriStateBasementCallButtons : SilverSolutionComponentBase
+    public class TriStateBooleanButtons : SilverSolutionComponentBase
     {
         [Parameter] public string Value { get; set; }
         [Parameter] public EventCallback<string> ValueChanged { get; set; }
