@@ -76,35 +76,35 @@ namespace Silver.Blazor.Editor.Components.General
             __builder.CloseElement();
             __builder.AddMarkupContent(9, "\n\n");
             __builder.OpenComponent<Syncfusion.Blazor.Popups.SfDialog>(10);
-            __builder.AddComponentParameter(11, "Header", (object)"Confirmation");
-            __builder.AddComponentParameter(12, "IsModal", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-            __builder.AddComponentParameter(13, "ShowCloseIcon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-            __builder.AddComponentParameter(14, "Width", (object)"50%");
+            __builder.AddComponentParameter(11, "Header", "Confirmation");
+            __builder.AddComponentParameter(12, "IsModal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+            __builder.AddComponentParameter(13, "ShowCloseIcon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+            __builder.AddComponentParameter(14, "Width", "50%");
             // Visible is two-way bound; VisibleChanged writes the dialog's own state back so a
             // later re-render does not reopen or close it.
-            __builder.AddComponentParameter(15, "Visible", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(confirmationPopupShow));
-            __builder.AddComponentParameter(16, "VisibleChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => confirmationPopupShow = __value, confirmationPopupShow))));
+            __builder.AddComponentParameter(15, "Visible", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(confirmationPopupShow));
+            __builder.AddComponentParameter(16, "VisibleChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => confirmationPopupShow = __value, confirmationPopupShow))));
             __builder.AddAttribute(17, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<Syncfusion.Blazor.Popups.DialogEvents>(18);
                 // Clicking the modal overlay or closing the dialog resets the flag so the next
                 // render keeps it hidden.
-                __builder2.AddComponentParameter(19, "OnOverlayModalClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Syncfusion.Blazor.Popups.OverlayModalClickEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Syncfusion.Blazor.Popups.OverlayModalClickEventArgs>(this, () => confirmationPopupShow = false)));
-                __builder2.AddComponentParameter(20, "OnClose", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Syncfusion.Blazor.Popups.BeforeCloseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Syncfusion.Blazor.Popups.BeforeCloseEventArgs>(this, () => confirmationPopupShow = false)));
+                __builder2.AddComponentParameter(19, "OnOverlayModalClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Syncfusion.Blazor.Popups.OverlayModalClickEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Syncfusion.Blazor.Popups.OverlayModalClickEventArgs>(this, () => confirmationPopupShow = false)));
+                __builder2.AddComponentParameter(20, "OnClose", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Syncfusion.Blazor.Popups.BeforeCloseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Syncfusion.Blazor.Popups.BeforeCloseEventArgs>(this, () => confirmationPopupShow = false)));
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(21, "\n    ");
                 __builder2.OpenComponent<Syncfusion.Blazor.Popups.DialogButtons>(22);
                 __builder2.AddAttribute(23, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                 {
                     __builder3.OpenComponent<Syncfusion.Blazor.Popups.DialogButton>(24);
-                    __builder3.AddComponentParameter(25, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, GenerateAndApply)));
-                    __builder3.AddComponentParameter(26, "IsPrimary", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder3.AddComponentParameter(27, "Content", (object)"Generate and Apply");
+                    __builder3.AddComponentParameter(25, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, GenerateAndApply)));
+                    __builder3.AddComponentParameter(26, "IsPrimary", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(27, "Content", "Generate and Apply");
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(28, "\n        ");
                     __builder3.OpenComponent<Syncfusion.Blazor.Popups.DialogButton>(29);
-                    __builder3.AddComponentParameter(30, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => confirmationPopupShow = false)));
-                    __builder3.AddComponentParameter(31, "Content", (object)"Cancel");
+                    __builder3.AddComponentParameter(30, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => confirmationPopupShow = false)));
+                    __builder3.AddComponentParameter(31, "Content", "Cancel");
                     __builder3.CloseComponent();
                 }
                 ));

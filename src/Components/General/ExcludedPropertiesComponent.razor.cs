@@ -40,7 +40,7 @@ namespace Silver.Blazor.Editor.Components.General
                 {
                     builder.OpenElement(8, "td");
                     builder.OpenComponent<SfDropDownList<string, string>>(9);
-                    builder.AddComponentParameter(10, "DataSource", (IEnumerable<string>)Choices(property));
+                    builder.AddComponentParameter(10, "DataSource", Choices(property));
                     builder.AddComponentParameter(11, "Value", property);
                     builder.AddComponentParameter(12, "ValueChanged", EventCallback.Factory.Create<string>(this, value => Replace(index, value)));
                     builder.CloseComponent();
@@ -82,7 +82,7 @@ namespace Silver.Blazor.Editor.Components.General
             builder.OpenElement(34, "tr");
             builder.OpenElement(35, "td");
             builder.OpenComponent<SfDropDownList<string, string>>(36);
-            builder.AddComponentParameter(37, "DataSource", (IEnumerable<string>)Choices(null));
+            builder.AddComponentParameter(37, "DataSource", Choices(null));
             builder.AddComponentParameter(38, "Value", draft);
             builder.AddComponentParameter(39, "ValueChanged", EventCallback.Factory.Create<string>(this, value => draft = value));
             builder.CloseComponent();

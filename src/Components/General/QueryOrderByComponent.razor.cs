@@ -47,7 +47,7 @@ namespace Silver.Blazor.Editor.Components.General
 
             builder.OpenElement(6, "td");
             builder.OpenComponent<SfDropDownList<string, string>>(7);
-            builder.AddComponentParameter(8, "DataSource", (IEnumerable<string>)directions);
+            builder.AddComponentParameter(8, "DataSource", directions);
             builder.AddComponentParameter(9, "Value", append.Operator);
             builder.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<string>(this, value =>
             {

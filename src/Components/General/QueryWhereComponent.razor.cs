@@ -62,7 +62,7 @@ namespace Silver.Blazor.Editor.Components.General
 
             builder.OpenElement(6, "td");
             builder.OpenComponent<SfDropDownList<string, string>>(7);
-            builder.AddComponentParameter(8, "DataSource", (IEnumerable<string>)operators);
+            builder.AddComponentParameter(8, "DataSource", operators);
             builder.AddComponentParameter(9, "Value", append.Operator);
             builder.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<string>(this, value =>
             {
@@ -75,7 +75,7 @@ namespace Silver.Blazor.Editor.Components.General
             builder.OpenElement(11, "td");
             builder.OpenComponent<SfComboBox<string, SilverComboBoxModel>>(12);
             builder.AddComponentParameter(13, "Placeholder", "$$Variable$$ or property");
-            builder.AddComponentParameter(14, "DataSource", (IEnumerable<SilverComboBoxModel>)valueSource);
+            builder.AddComponentParameter(14, "DataSource", valueSource);
             builder.AddComponentParameter(15, "Value", WithoutPrefix(append.PropertyValue));
             builder.AddComponentParameter(16, "ValueChanged", EventCallback.Factory.Create<string>(this, value => ValueChanged(append, value)));
             builder.AddComponentParameter(17, "ChildContent", (RenderFragment)(fieldBuilder =>

@@ -24,7 +24,7 @@ namespace Silver.Blazor.Editor.Components.General.Dropdowns
         {
             // A string item is its own text and value, so no field settings are needed.
             builder.OpenComponent<SfDropDownList<string, string>>(0);
-            builder.AddComponentParameter(1, "DataSource", (IEnumerable<string>)controllerNames);
+            builder.AddComponentParameter(1, "DataSource", controllerNames);
             builder.AddComponentParameter(2, "Value", Value);
             builder.AddComponentParameter(3, "ValueChanged", EventCallback.Factory.Create<string>(this, OnValueChanged));
             builder.CloseComponent();

@@ -84,7 +84,7 @@ namespace Silver.Blazor.Editor.Components.General.ParametersAndConditions
 
                 builder.OpenElement(19, "td");
                 builder.OpenComponent<SfDropDownList<string, string>>(20);
-                builder.AddComponentParameter(21, "DataSource", (IEnumerable<string>)operators);
+                builder.AddComponentParameter(21, "DataSource", operators);
                 builder.AddComponentParameter(22, "Value", constraint.Operator);
                 builder.AddComponentParameter(23, "ValueChanged", EventCallback.Factory.Create<string>(this, value => constraint.Operator = value));
                 builder.CloseComponent();

@@ -30,7 +30,7 @@ namespace Silver.Blazor.Editor.Components.Solution.BusinessEntityComp
             builder.OpenElement(0, "fieldset");
             builder.AddAttribute(1, "disabled", !Enabled);
             builder.OpenComponent<SfDropDownList<string, SilverComboBoxModel>>(2);
-            builder.AddComponentParameter(3, "DataSource", (IEnumerable<SilverComboBoxModel>)source);
+            builder.AddComponentParameter(3, "DataSource", source);
             builder.AddComponentParameter(4, "Value", Value);
             builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, OnValueChanged));
             builder.AddComponentParameter(6, "ChildContent", (RenderFragment)(fieldBuilder =>

@@ -70,7 +70,7 @@ public class CodeGeneratorComponent : SilverSolutionComponentBase, IDisposable
                     builder.OpenElement(5, "div");
                     builder.AddAttribute(6, "class", "d-flex justify-content-between align-items-center");
                     builder.OpenComponent<ApplyChangeComponent>(7);
-                    builder.AddComponentParameter(8, "EditModel", (BaseEditModel)GController);
+                    builder.AddComponentParameter(8, "EditModel", GController);
                     builder.CloseComponent();
                     builder.AddMarkupContent(9, "\n");
                     builder.OpenElement(10, "div");

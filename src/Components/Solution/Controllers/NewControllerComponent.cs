@@ -34,7 +34,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
             // Both the item type and the value type are OleDBEditModel, so the bound value is the
             // whole selected object; the field settings show and match on its Identifier property.
             builder.OpenComponent<SfComboBox<OleDBEditModel, OleDBEditModel>>(4);
-            builder.AddAttribute(5, "DataSource", (IEnumerable<OleDBEditModel>)Identifiers);
+            builder.AddAttribute(5, "DataSource", Identifiers);
             builder.AddAttribute(6, "Value", SelectedIdentifier);
             builder.AddAttribute(7, "ValueChanged", EventCallback.Factory.Create<OleDBEditModel>(this, value => SelectedIdentifier = value));
             builder.AddAttribute(8, "ValueExpression", (Expression<Func<OleDBEditModel>>)(() => SelectedIdentifier));
@@ -55,7 +55,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers
                 builder.AddAttribute(14, "class", "form-group");
                 builder.AddMarkupContent(15, "<label>Select Table</label>");
                 builder.OpenComponent<SfComboBox<string, string>>(16);
-                builder.AddAttribute(17, "DataSource", (IEnumerable<string>)TableNames);
+                builder.AddAttribute(17, "DataSource", TableNames);
                 builder.AddAttribute(18, "Value", SelectedTable);
                 builder.AddAttribute(19, "ValueChanged", EventCallback.Factory.Create<string>(this, value => SelectedTable = value));
                 builder.AddAttribute(20, "ValueExpression", (Expression<Func<string>>)(() => SelectedTable));

@@ -29,7 +29,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Cards.Utils
             builder.OpenElement(2, "div");
             builder.AddAttribute(3, "class", "flex-grow-1");
             builder.OpenComponent<SfDropDownList<string, CardTemplateModel>>(4);
-            builder.AddComponentParameter(5, "DataSource", (IEnumerable<CardTemplateModel>)templates);
+            builder.AddComponentParameter(5, "DataSource", templates);
             builder.AddComponentParameter(6, "Value", Value);
             builder.AddComponentParameter(7, "ValueChanged", ValueChanged);
             builder.AddComponentParameter(8, "ChildContent", (RenderFragment)(fieldBuilder =>

@@ -161,9 +161,8 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.KanbanComponents
                 // Both pickers draw from the same AvailableStatusItems list. A status can
                 // therefore be chosen as both a member of this column and a transition target.
                 builder.OpenComponent<SfMultiSelect<List<string>, SilverComboBoxModel>>(77);
-                // The cast selects the IEnumerable overload that the DataSource parameter expects.
                 // A null list simply gives an empty dropdown.
-                builder.AddAttribute(78, "DataSource", (IEnumerable<SilverComboBoxModel>)AvailableStatusItems);
+                builder.AddAttribute(78, "DataSource", AvailableStatusItems);
                 builder.AddAttribute(79, "Value", Column.SelectedValues);
                 builder.AddAttribute(80, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, value => Column.SelectedValues = value));
                 builder.AddAttribute(81, "ValueExpression", (Expression<Func<List<string>>>)(() => Column.SelectedValues));
@@ -185,7 +184,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.KanbanComponents
                 builder.AddAttribute(89, "class", "transition-container");
                 builder.AddMarkupContent(90, "<label>\n                    Can Transition to:\n                </label>");
                 builder.OpenComponent<SfMultiSelect<List<string>, SilverComboBoxModel>>(91);
-                builder.AddAttribute(92, "DataSource", (IEnumerable<SilverComboBoxModel>)AvailableStatusItems);
+                builder.AddAttribute(92, "DataSource", AvailableStatusItems);
                 builder.AddAttribute(93, "Value", Column.TransitionValues);
                 builder.AddAttribute(94, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, value => Column.TransitionValues = value));
                 builder.AddAttribute(95, "ValueExpression", (Expression<Func<List<string>>>)(() => Column.TransitionValues));

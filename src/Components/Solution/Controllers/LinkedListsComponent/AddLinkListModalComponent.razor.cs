@@ -128,7 +128,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             builder.OpenElement(42, "td");
             builder.AddAttribute(43, "width", "30%");
             builder.OpenComponent<SfDropDownList<SilverBusinessEntityEditModel, SilverBusinessEntityEditModel>>(44);
-            builder.AddAttribute(45, "DataSource", (IEnumerable<SilverBusinessEntityEditModel>)Sbel);
+            builder.AddAttribute(45, "DataSource", Sbel);
             builder.AddAttribute(46, "ChildContent", (RenderFragment)(fieldBuilder =>
             {
                 fieldBuilder.OpenComponent<DropDownListFieldSettings>(47);
@@ -187,7 +187,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                 // The value can be typed freely or picked from appendSource. A picked value is the
                 // bare property name, which the Main entity lookup then matches.
                 builder.OpenComponent<SfComboBox<string, SilverComboBoxModel>>(80);
-                builder.AddAttribute(81, "DataSource", (IEnumerable<SilverComboBoxModel>)appendSource);
+                builder.AddAttribute(81, "DataSource", appendSource);
                 builder.AddAttribute(82, "Value", whereAppend.PropertyValue);
                 builder.AddAttribute(83, "ValueChanged", EventCallback.Factory.Create<string>(this, value => whereAppend.PropertyValue = value));
                 builder.AddAttribute(84, "ValueExpression", (Expression<Func<string>>)(() => whereAppend.PropertyValue));
@@ -223,7 +223,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
             // The bound value is the IntValue of the chosen item, so only 10, 20 or 50 can be
             // selected here.
             builder.OpenComponent<SfDropDownList<int, SilverComboBoxModel>>(103);
-            builder.AddAttribute(104, "DataSource", (IEnumerable<SilverComboBoxModel>)pageSizes);
+            builder.AddAttribute(104, "DataSource", pageSizes);
             builder.AddAttribute(105, "Value", BusinessEntityList.PageSize);
             builder.AddAttribute(106, "ValueChanged", EventCallback.Factory.Create<int>(this, value => BusinessEntityList.PageSize = value));
             builder.AddAttribute(107, "ValueExpression", (Expression<Func<int>>)(() => BusinessEntityList.PageSize));

@@ -271,7 +271,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                 builder.AddMarkupContent(65, "<td>Business Entity List</td>");
                 builder.OpenElement(66, "td");
                 builder.OpenComponent<SfDropDownList<string, SilverBusinessEntityEditModel>>(67);
-                builder.AddComponentParameter(68, "DataSource", (IEnumerable<SilverBusinessEntityEditModel>)Sbel);
+                builder.AddComponentParameter(68, "DataSource", Sbel);
                 builder.AddComponentParameter(69, "Value", businessEntityList.BaseListName);
                 builder.AddComponentParameter(70, "ValueChanged", EventCallback.Factory.Create<string>(this, value => businessEntityList.BaseListName = value));
                 builder.AddComponentParameter(71, "ValueExpression", (Expression<Func<string>>)(() => businessEntityList.BaseListName));
@@ -296,7 +296,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.LinkedListsCompon
                 builder.AddMarkupContent(75, "<td>Page Size</td>");
                 builder.OpenElement(76, "td");
                 builder.OpenComponent<SfDropDownList<int, SilverComboBoxModel>>(77);
-                builder.AddComponentParameter(78, "DataSource", (IEnumerable<SilverComboBoxModel>)pageSizes);
+                builder.AddComponentParameter(78, "DataSource", pageSizes);
                 builder.AddComponentParameter(79, "Value", businessEntityList.PageSize);
                 builder.AddComponentParameter(80, "ValueChanged", EventCallback.Factory.Create<int>(this, value => businessEntityList.PageSize = value));
                 builder.AddComponentParameter(81, "ValueExpression", (Expression<Func<int>>)(() => businessEntityList.PageSize));

@@ -116,7 +116,7 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                 builder.AddComponentParameter(42, "EditContext", editContext);
                 // Submit runs validation only; edits are written straight into SubController
                 // through the bound callbacks.
-                builder.AddComponentParameter(43, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, new Action<EditContext>(Submit)));
+                builder.AddComponentParameter(43, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, Submit));
                 builder.AddComponentParameter(44, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
                     formBuilder.OpenComponent<ConstraintsListComponent>(45);
