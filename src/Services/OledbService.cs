@@ -493,15 +493,13 @@ namespace Silver.Blazor.Editor.Services
             // ] identifier. For example, a]b becomes [a]]b].
             string cmdText = $"IF NOT EXISTS (SELECT name FROM sys.databases WHERE name = N'{databaseName?.Replace("'", "''")}') " +
                               "CREATE DATABASE[" + databaseName?.Replace("]", "]]") + "]";
-            bool result = RunSql(cmdText, conString);
-            return result;
+            return RunSql(cmdText, conString);
         }
 
         public bool DropDatabase(string databaseName, string conString)
         {
             string cmdText = "DROP DATABASE [" + databaseName?.Replace("]", "]]") + "];";
-            bool result = RunSql(cmdText, conString);
-            return result;
+            return RunSql(cmdText, conString);
         }
         public SilverActionResult CreateNewColumns(SilverSolution solution, BaseEntityEditModel beem)
         {

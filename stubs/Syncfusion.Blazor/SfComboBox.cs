@@ -62,8 +62,7 @@ namespace Syncfusion.Blazor.DropDowns
             TValue value;
             if (match >= 0)
             {
-                var item = items[match];
-                value = _fields.ValueOf<TValue>(item);
+                value = _fields.ValueOf<TValue>(items[match]);
             }
             else if (text.Length == 0) value = default;
             else if (typeof(TValue) == typeof(string)) value = (TValue)(object)text;   // custom value

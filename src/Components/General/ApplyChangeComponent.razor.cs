@@ -222,12 +222,11 @@ namespace Silver.Blazor.Editor.Components.General
         /// </summary>
         private void CheckForGenerativeProperties()
         {
-            var e = EditModel;
             // Cleared first, so another kind of model is not left with the previous entity's
             // schema work.
             isBaseEntityNew = false;
             hasNewColumns = false;
-            if (e is BaseEntityEditModel baseEntity)
+            if (EditModel is BaseEntityEditModel baseEntity)
             {
                 BaseEntityEditModel = baseEntity;
 
@@ -267,7 +266,7 @@ namespace Silver.Blazor.Editor.Components.General
         /// </summary>
         public void ApplyChanges()
         {
-            if (EditModel is Models.GController gController)
+            if (EditModel is Models.GController)
             {
                 gModelFactory.SaveGControllerJson(Solution);
                 tracker.AcceptChanges();

@@ -31,7 +31,7 @@ public partial class KanbanSettings : SilverSolutionComponentBase
         if (BusinessEntity != null)
         {
             // Properties from every base entity are flattened into one list before filtering.
-            var allProperties = BusinessEntity.BaseEntities.SelectMany(x => x.Properties.Property.Select(b => b)).ToList();
+            var allProperties = BusinessEntity.BaseEntities.SelectMany(x => x.Properties.Property).ToList();
             foreach (var prop in allProperties)
             {
                 // Only lookup-labelled properties may be a column source; unlabelled ones are
