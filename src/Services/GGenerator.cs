@@ -695,7 +695,7 @@ public class GGenerator : IGGenerator
                 foreach (var append in oleObject.QueryExtensions.Where.Append)
                 {
                     // The filter argument name is the lowered FieldName, so it must match a method
-                    // parameter lowered the same way at 580. For example, FieldName "CustomerId"
+                    // parameter lowered the same way. For example, FieldName "CustomerId"
                     // refers to parameter customerId. FieldValue and Operator are emitted as
                     // string literals, and the argument value is passed through ToString().
                     body +=

@@ -61,7 +61,7 @@ namespace Silver.Blazor.Editor.Components.General
             __builder.AddAttribute(5, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, PrecheckApplyChange));
             // The label changes to "Generate and apply" when a table or a column has to be
             // created, matching the branch PrecheckApplyChange takes.
-            __builder.AddContent(6, !(!isBaseEntityNew && !hasNewColumns) ? "Generate and apply" : "Apply");
+            __builder.AddContent(6, isBaseEntityNew || hasNewColumns ? "Generate and apply" : "Apply");
             __builder.CloseElement();
             // The unsaved warning takes priority over the saved notice, so "applied" is shown only
             // once the tracker reports no changes.

@@ -284,49 +284,47 @@ public class CodeGeneratorComponent : SilverSolutionComponentBase, IDisposable
         // OnParametersSetAsync completes picks the fields up; nothing here calls StateHasChanged
         // directly.
         await Task.Yield();
+        if (Controller != null)
         {
-            if (Controller != null)
+
+            List<BaseEntityEditModel> beModelList = beService.GetBaseEntityList(Solution);
+            List<BusinessEntityEditModel> beModelListFull = bseService.GetList(Solution);
+
+            // The controller is only usable when an entity with the same Name exists in both
+            // lists. A null list skips its check rather than flagging a flaw. The flag is
+            // cleared first, as the same instance shows the next controller.
+            xmlFlaw = false;
+            if (beModelListFull != null && !beModelListFull.Any(x => x.Name == Controller.Name))
             {
-
-                List<BaseEntityEditModel> beModelList = beService.GetBaseEntityList(Solution);
-                List<BusinessEntityEditModel> beModelListFull = bseService.GetList(Solution);
-
-                // The controller is only usable when an entity with the same Name exists in both
-                // lists. A null list skips its check rather than flagging a flaw. The flag is
-                // cleared first, as the same instance shows the next controller.
-                xmlFlaw = false;
-                if (beModelListFull != null && !beModelListFull.Any(x => x.Name == Controller.Name))
-                {
-                    xmlFlaw = true;
-                }
-                if (beModelList != null && !beModelList.Any(x => x.Name == Controller.Name))
-                {
-                    xmlFlaw = true;
-                }
-
-                // GController stays unset while xmlFlaw is true. The render branch on xmlFlaw
-                // keeps it from being used then.
-                if (xmlFlaw != true)
-                {
-                    // Reloads the controller list before the lookup. A controller missing from it
-                    // is created and added to the in-memory list, so later loads find it through
-                    // the FirstOrDefault branch instead of creating it again.
-                    gModelGenerator.LoadGControllerJson(Solution);
-                    if (!gModelGenerator.GControllerList.GControllers.Any(x => x.ControllerName == Controller.Name))
-                    {
-                        GController = gModelGenerator.Create(Solution, Controller);
-                        gModelGenerator.GControllerList.GControllers.Add(GController);
-                    }
-                    else
-                    {
-                        GController = gModelGenerator.GControllerList.GControllers.FirstOrDefault(x => x.ControllerName == Controller.Name);
-                    }
-
-                }
-                // isLoading is cleared only when Controller is not null. With a null Controller
-                // nothing renders anyway, so the spinner never shows.
-                isLoading = false;
+                xmlFlaw = true;
             }
+            if (beModelList != null && !beModelList.Any(x => x.Name == Controller.Name))
+            {
+                xmlFlaw = true;
+            }
+
+            // GController stays unset while xmlFlaw is true. The render branch on xmlFlaw
+            // keeps it from being used then.
+            if (xmlFlaw != true)
+            {
+                // Reloads the controller list before the lookup. A controller missing from it
+                // is created and added to the in-memory list, so later loads find it through
+                // the FirstOrDefault branch instead of creating it again.
+                gModelGenerator.LoadGControllerJson(Solution);
+                if (!gModelGenerator.GControllerList.GControllers.Any(x => x.ControllerName == Controller.Name))
+                {
+                    GController = gModelGenerator.Create(Solution, Controller);
+                    gModelGenerator.GControllerList.GControllers.Add(GController);
+                }
+                else
+                {
+                    GController = gModelGenerator.GControllerList.GControllers.FirstOrDefault(x => x.ControllerName == Controller.Name);
+                }
+
+            }
+            // isLoading is cleared only when Controller is not null. With a null Controller
+            // nothing renders anyway, so the spinner never shows.
+            isLoading = false;
         }
     }
     #endregion

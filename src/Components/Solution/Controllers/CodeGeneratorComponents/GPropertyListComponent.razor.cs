@@ -6,7 +6,6 @@ using Silver.Blazor.ExtendedServices;
 using Silver.Blazor.Editor.Models;
 using System;
 using System.Linq;
-using System;
 
 namespace Silver.Blazor.Editor.Components.Solution.Controllers.CodeGeneratorComponents
 {
