@@ -145,7 +145,6 @@ namespace Silver.Blazor.Editor.Components.Solution.Controllers.SubControllerComp
                 SelectedSubController = SBC.SubControllers.FirstOrDefault(x => x.Id == subId.Last());
             }
             StateHasChanged();
-            StateHasChanged();
         }
 
         private async Task Delete(SubController sc)
